@@ -1,0 +1,59 @@
+using System;
+using Microsoft.Xna.Framework.Input;
+
+namespace Arcade
+{
+    class GamepadBindingItem : CaptureMenuItem
+    {
+        private GamepadButton currentGamepadButton;
+        
+        public GamepadBindingItem(OptionItem ai, string @as, Action by):base(ai, @as, by)
+        {
+        }
+
+        public void SetGamepadButton(GamepadButton ai)
+        {
+            currentGamepadButton = ai;
+        }
+
+        protected override bool TryCapture()
+        {
+            // Escape or a right click ends capture without changing the button.
+            if (InputManager.Keyboard().IsKeyPressed(Keys.Escape) || InputManager.Mouse().IsRightClicked())
+            {
+                reading = false;
+                return reading;
+            }
+            else if (InputManager.Gamepad().HasAnyJustPressed())
+            {
+                GamepadButton button = InputManager.Gamepad().GetPressedButton();
+                // Accepts the current button again, or any button not already bound that is not a
+                // movement button.
+                if (button == currentGamepadButton || (!OptionsManager.gamepad.ContainsValue(button) && !GamePadInput.IsMoveButton(button)))
+                {
+                    // Back, Start and None end capture but do not replace the binding.
+                    if (button != GamepadButton.Back && button != GamepadButton.Start && button != GamepadButton.None)
+                        currentGamepadButton = button;
+                    reading = false;
+                }
+            }
+            return reading;
+        }
+
+        protected override void Commit()
+        {
+            // Stores the captured button under the action this row's parent maps to.
+            OptionsManager.gamepad[InputManager.ActionFromKey(Parent())] = currentGamepadButton;
+        }
+
+        protected override string GetLabel2(Microsoft.Xna.Framework.Graphics.SpriteBatch ai, int @as)
+        {
+            string by;
+            if (!reading)
+                by = TextRenderer.buttonChar + currentGamepadButton.ToString();
+            else
+                by = "...";
+            return " " + by;
+        }
+    }
+}

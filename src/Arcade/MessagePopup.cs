@@ -1,0 +1,58 @@
+using Microsoft.Xna.Framework;
+
+namespace Arcade
+{
+    /// <summary>
+    /// Modal message; cancel, or a confirm inside the frame, closes it.
+    /// </summary>
+    class MessagePopup:IPopup
+    {
+        private OptionItem name;
+        private string message;
+        private int numberOfLines;
+        private Rectangle frame;
+        
+        private bool _closed;
+        public bool IsDone()
+        {
+            bool ai = _closed;
+            _closed = false;
+            return ai;
+        }
+
+        private void SetClosed(bool ai)
+        {
+            _closed = ai;
+        }
+
+        public MessagePopup(OptionItem ai, string @as, int by = 1)
+        {
+            message = @as;
+            name = ai;
+            numberOfLines = by;
+            frame = new Rectangle();
+        }
+
+        public void Initialize()
+        {
+            // The frame is set in Draw, so before the first draw it is empty and a mouse click
+            // cannot hit it.
+            if (InputManager.IsCancelPressed() || InputManager.IsConfirmPressed(frame.Contains(InputManager.Mouse().Position())))
+                SetClosed(true);
+        }
+
+        public void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch ai)
+        {
+            ShapeDrawing.FillRectangle(ai, new Rectangle(0, 0, WindowHost.Width, WindowHost.Height), new Color(Color.Black,0.4f));
+            int @as = 160;
+            // The frame is 160 pixels in from each side, and its height is 5 plus the line count
+            // times the Menu font height.
+            frame = new Rectangle(@as, WindowHost.Middle, WindowHost.Width - @as * 2, TextRenderer.GetFontHeight(TextStyle.TextRole.Menu) * (5+numberOfLines));
+            frame.Y -= frame.Height / 2;
+            ShapeDrawing.FillRectangle(ai, frame, Palette.Purple);
+            ShapeDrawing.DrawRectangleOutline(ai, frame, Palette.Pink, 7);
+            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, message, new Vector2(WindowHost.Center, WindowHost.Middle - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), numberOfLines==1?TextAlignment.MiddleCenter:TextAlignment.TopCenter, Palette.White, null, null, null, null, WindowHost.Width - 40);
+            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, "OK", new Vector2(WindowHost.Center, frame.Bottom - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), TextAlignment.BottomCenter);
+        }
+    }
+}

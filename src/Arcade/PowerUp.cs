@@ -1,0 +1,47 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Arcade
+{
+    /// <summary>
+    /// Base for falling power-ups: an animated background sheet with a fixed icon drawn on top.
+    /// </summary>
+    abstract class PowerUp:Actor
+    {
+        private SpriteSheet background;
+        private Texture2D icon;
+
+        public PowerUp(int ai, int @as, string by):base(0,0)
+        {
+            position = new Vector2(ai, @as);
+
+            background = new SpriteSheet("Textures/PowerUps/Background", 4, 4, 0.75f); 
+            // The texture must be set before ComputeOrigin and the hitbox, because both read its
+            // size.
+            texture = background.GetCurrentTexture();
+            ComputeOrigin();
+            hitbox = new Rectangle(0, 0, texture.Width, texture.Height);
+            icon = ContentLoader.Load<Texture2D>("Textures/PowerUps/" + by);
+        }
+
+        public override void Update(GameScreen ai)
+        {
+            // Falls 1.6 units per frame and is removed once Y passes 416.
+            position.Y += 1.6f;
+            background.Advance();
+            texture = background.GetCurrentTexture();
+
+            if (position.Y > 416)
+                SetRemoved(true);
+        }
+
+        public override void Draw(SpriteBatch ai)
+        {
+            base.Draw(ai);
+            // The icon is drawn after the base sprite so it sits on top, offset by the render
+            // origin.
+            SpriteExtensions.DrawTexture(ai, icon, position+GameScreen.RenderPos);
+            
+        }
+    }
+}
