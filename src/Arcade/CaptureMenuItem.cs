@@ -75,7 +75,7 @@ namespace Arcade
 			return true;
 		}
 
-		public void Render(SpriteBatch spriteBatch)
+		public void Draw(SpriteBatch spriteBatch)
 		{
 		}
 	}

@@ -67,7 +67,7 @@ namespace Arcade
 
             // Input is taken only after showContinue has stopped, and only when the mouse is over
             // the window.
-            if (!showContinue.IsRunning() && InputManager.IsConfirmPressed(InputManager.Mouse().IsInWindow()))
+            if (!showContinue.IsRunning() && InputManager.IsConfirmPressed(InputManager.Mouse.IsOnScreen))
             {
                 selectContinue.Start();
             }

@@ -337,7 +337,7 @@ namespace Arcade {
             public override void Move(Enemy enemy, GameScreen screen)
             {
                 // Moves right when exactly level with the leader, so it never holds still.
-                enemy.position.X += 1f * ((enemy.GetWorldPosition().X > screen.Leader().GetWorldPosition().X) ? -1f : 1f);
+                enemy.position.X += 1f * ((enemy.GetWorldPosition().X > screen.Leader.GetWorldPosition().X) ? -1f : 1f);
                 base.Move(enemy, screen);
             }
         }
@@ -466,7 +466,7 @@ namespace Arcade {
             protected override Streak CreateBullet(Enemy enemy, GameScreen screen)
             {
                 // Mushroom gets a flag telling whether the leader is to the right.
-                return new Enemies.Mushroom(enemy.GetWorldPosition(), screen.Leader().GetWorldPosition().X > enemy.GetWorldPosition().X);
+                return new Enemies.Mushroom(enemy.GetWorldPosition(), screen.Leader.GetWorldPosition().X > enemy.GetWorldPosition().X);
             }
         }
 
@@ -482,7 +482,7 @@ namespace Arcade {
         {
             protected override Streak CreateBullet(Enemy enemy, GameScreen screen)
             {
-                return new Enemies.Rock(enemy.GetWorldPosition(), screen.Leader().GetWorldPosition());
+                return new Enemies.Rock(enemy.GetWorldPosition(), screen.Leader.GetWorldPosition());
             }
         }
 
@@ -554,7 +554,7 @@ namespace Arcade {
                 boom.Advance();
                 // The explosion is treated as finished when its sheet wraps back to frame 0. It
                 // then scores once and may spawn a new foe at its spot.
-                if (boom.IsAtFirstFrame())
+                if (boom.IsAtFirstFrame)
                 {
                     screen.AddScore(score);
                     if (spawner)

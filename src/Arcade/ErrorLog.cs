@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework.Input;
+using MessageBox = System.Windows.Forms.MessageBox;
 
 namespace Arcade
 {

@@ -19,14 +19,14 @@ namespace Arcade
         protected override bool TryCapture()
         {
             // Escape or a right click ends capture without changing the button.
-            if (InputManager.Keyboard().IsKeyPressed(Keys.Escape) || InputManager.Mouse().IsRightClicked())
+            if (InputManager.Keyboard.IsKeyPressed(Keys.Escape) || InputManager.Mouse.IsButtonPressed(MouseButton.Right))
             {
                 reading = false;
                 return reading;
             }
-            else if (InputManager.Gamepad().HasAnyJustPressed())
+            else if (InputManager.Gamepad.HasAnyJustPressed())
             {
-                GamepadButton button = InputManager.Gamepad().GetPressedButton();
+                GamepadButton button = InputManager.Gamepad.GetPressedButton();
                 // Accepts the current button again, or any button not already bound that is not a
                 // movement button.
                 if (button == currentGamepadButton || (!OptionsManager.gamepad.ContainsValue(button) && !GamePadInput.IsMoveButton(button)))
@@ -46,7 +46,7 @@ namespace Arcade
             OptionsManager.gamepad[InputManager.ActionFromKey(Parent())] = currentGamepadButton;
         }
 
-        protected override string GetLabel2(Microsoft.Xna.Framework.Graphics.SpriteBatch ai, int @as)
+        protected override string GetLabel(Microsoft.Xna.Framework.Graphics.SpriteBatch ai, int @as)
         {
             string by;
             if (!reading)

@@ -1,10 +1,14 @@
+using Microsoft.Xna.Framework.Graphics;
+
 namespace Arcade {
     /// <summary>
     /// Popup that the menu screen drives each frame until IsDone.
     /// </summary>
     public interface IPopup {
-        bool IsDone { get; }
+        bool IsDone();
 
         void Initialize();
+
+        void Draw(SpriteBatch spriteBatch);
     }
 }

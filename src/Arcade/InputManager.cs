@@ -340,6 +340,17 @@ namespace Arcade
 		bool cursorLocked;
 
 		/// <summary>
+		/// The mouse is in use on the title screen only; every other screen locks it away.
+		/// </summary>
+		public bool IsActive {
+			get { return !CursorLocked; }
+		}
+
+		public void Reset(bool titleScreen) {
+			CursorLocked = !titleScreen;
+		}
+
+		/// <summary>
 		/// Call this after all input checks have been made
 		/// </summary>
 		public void Update() {

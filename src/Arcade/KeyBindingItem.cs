@@ -53,13 +53,13 @@ namespace Arcade
 
 		protected override bool TryCapture()
 		{
-			if (InputManager.Keyboard().IsKeyPressed(Keys.Escape) || InputManager.Mouse().IsAnyButtonPressed() || InputManager.Gamepad().HasAnyJustPressed())
+			if (InputManager.Keyboard.IsKeyPressed(Keys.Escape) || InputManager.Mouse.AnyButtonPressed() || InputManager.Gamepad.HasAnyJustPressed())
 			{
 				reading = false;
 			}
-			else if (InputManager.Keyboard().IsAnyKeyPressed())
+			else if (InputManager.Keyboard.HasPressedKeys())
 			{
-				Keys[] pressedKeys = InputManager.Keyboard().GetPressedKeys();
+				Keys[] pressedKeys = InputManager.Keyboard.GetPressedKeys2();
 				Keys key = pressedKeys[0];
 				// When several keys are held and one of them is RightAlt, RightAlt is taken
 				// instead of the first key in the array.
@@ -89,7 +89,7 @@ namespace Arcade
 
 		protected override string GetLabel(SpriteBatch spriteBatch, int y)
 		{
-			return " " + ((!reading) ? $"{TextRenderer.keyOpenChar}{InputManager.Keyboard().GetKeyName(currentKey)}{TextRenderer.keyCloseChar}" : "...");
+			return " " + ((!reading) ? $"{TextRenderer.keyOpenChar}{InputManager.Keyboard.KeyToText(currentKey)}{TextRenderer.keyCloseChar}" : "...");
 		}
 	}
 }

@@ -166,7 +166,7 @@ namespace Arcade
 
                 InputManager.Update();
 
-                IsMouseVisible = (!InputManager.Gamepad.IsActive && InputManager.Mouse.IsActive);
+                IsMouseVisible = (!InputManager.Gamepad.InputUsed && InputManager.Mouse.IsActive);
             }
             else if(loadingScreen.IsFullyShaded)
             {

@@ -36,6 +36,13 @@ namespace Arcade
             onPress = by;
         }
 
+        /// <summary>
+        /// Spacer row: no text and no action.
+        /// </summary>
+        public MenuItem(OptionItem ai) : this(ai, "")
+        {
+        }
+
         public virtual void Activate()
         {
             onPress?.Invoke();

@@ -199,12 +199,12 @@ namespace Arcade
 		{
 			// Rows are 25 pixels high from StartPosition.Y; outside the window width the selection
 			// is left as it was.
-			if (InputManager.Mouse().GetPosition().X > 0 && InputManager.Mouse().GetPosition().X < WindowHost.Width)
+			if (InputManager.Mouse.Position.X > 0 && InputManager.Mouse.Position.X < WindowHost.Width)
 			{
 				SetSelectedIndex(-1);
 				for (int i = 0; i < items.Count; i++)
 				{
-					if (items[i].HasAction() && InputManager.Mouse().GetPosition().Y > MenuScreen.StartPosition.Y + i * 25 && InputManager.Mouse().GetPosition().Y < MenuScreen.StartPosition.Y + (i + 1) * 25)
+					if (items[i].HasAction() && InputManager.Mouse.Position.Y > MenuScreen.StartPosition.Y + i * 25 && InputManager.Mouse.Position.Y < MenuScreen.StartPosition.Y + (i + 1) * 25)
 					{
 						SetSelectedIndex(i);
 					}
@@ -296,9 +296,9 @@ namespace Arcade
 		{
 			AddItem(new ChoiceMenuItem(OptionItem.BtnMove, "Move", new string[3]
 			{
-				InputManager.Gamepad().GetButtonLabel(GamepadButton.LS),
-				InputManager.Gamepad().GetButtonLabel(GamepadButton.RS),
-				InputManager.Gamepad().GetButtonLabel(GamepadButton.DPad)
+				InputManager.Gamepad.GetButtonLabel(GamepadButton.LS),
+				InputManager.Gamepad.GetButtonLabel(GamepadButton.RS),
+				InputManager.Gamepad.GetButtonLabel(GamepadButton.DPad)
 			}, OnMoveChanged));
 			AddItem(new GamepadBindingItem(OptionItem.BtnShoot, "Shoot", BindShoot));
 			AddItem(new MenuItem(OptionItem.None));
@@ -315,11 +315,11 @@ namespace Arcade
 		{
 			// The mode is found by comparing the choice's label text with each button label;
 			// anything else falls back to LS.
-			if (this.GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectedItem() == InputManager.Gamepad().GetButtonLabel(GamepadButton.RS))
+			if (this.GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectedItem() == InputManager.Gamepad.GetButtonLabel(GamepadButton.RS))
 			{
 				return GamepadButton.RS;
 			}
-			if (this.GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectedItem() == InputManager.Gamepad().GetButtonLabel(GamepadButton.DPad))
+			if (this.GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectedItem() == InputManager.Gamepad.GetButtonLabel(GamepadButton.DPad))
 			{
 				return GamepadButton.DPad;
 			}
@@ -473,11 +473,11 @@ namespace Arcade
 			// All input except cancel is ignored while a press is showing.
 			if (!timerPressed.IsRunning())
 			{
-				if (InputManager.Mouse().HasMoved() && InputManager.Mouse().IsOver(frame))
+				if (InputManager.Mouse.HasMoved() && InputManager.Mouse.ContainsCursor(frame))
 				{
 					// Row under the mouse, from its offset from the top of the frame divided by
 					// the button height.
-					int hovered = (InputManager.Mouse().GetPosition().Y - (int)MenuButton.StartPosition.Y) / (int)MenuButton.Size.Y;
+					int hovered = (InputManager.Mouse.Position.Y - (int)MenuButton.StartPosition.Y) / (int)MenuButton.Size.Y;
 					for (int i = 0; i < buttons.Length; i++)
 					{
 						if (i == hovered)
@@ -490,7 +490,7 @@ namespace Arcade
 						}
 					}
 				}
-				if (InputManager.IsConfirmPressed(InputManager.Mouse().IsOver(frame)))
+				if (InputManager.IsConfirmPressed(InputManager.Mouse.ContainsCursor(frame)))
 				{
 					for (int i = 0; i < buttons.Length; i++)
 					{
@@ -607,7 +607,7 @@ namespace Arcade
 		{
 			// The slider popup opens only for a mouse click; keyboard changes go through Increase
 			// and Decrease.
-			if (InputManager.Mouse().IsButtonPressed(MouseButton.Left))
+			if (InputManager.Mouse.IsButtonPressed(MouseButton.Left))
 			{
 				menu.SetPopup(this.GetItem<SliderMenuItem>(OptionItem.Volume));
 			}
@@ -616,7 +616,7 @@ namespace Arcade
 		private void OnVolumeDrag()
 		{
 			// Converts 0..100 to 0..1; for example 50 becomes 0.5.
-			OptionsManager.MasterVolume((int)this.GetItem<SliderMenuItem>(OptionItem.Volume).GetValue() / 100f);
+			OptionsManager.MasterVolume = (int)this.GetItem<SliderMenuItem>(OptionItem.Volume).GetValue() / 100f;
 		}
 
 		private void OpenControls()

@@ -90,14 +90,14 @@ namespace Arcade {
         /// the pages show the saved values.
         /// </summary>
         public void BindMenuValues() {
-            optionsMenuItems[MenuPage2.Options].GetItem<ToggleMenuItem>(OptionItem.Fullscreen).SetValue(OptionsManager.IsFullscreen());
-            optionsMenuItems[MenuPage2.Options].GetItem<SliderMenuItem>(OptionItem.Volume).SetValue((int)OptionsManager.MasterVolumePercent());
+            optionsMenuItems[MenuPage2.Options].GetItem<ToggleMenuItem>(OptionItem.Fullscreen).SetValue(OptionsManager.IsFullscreen);
+            optionsMenuItems[MenuPage2.Options].GetItem<SliderMenuItem>(OptionItem.Volume).SetValue((int)OptionsManager.MasterVolumePercent);
             optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyUp).SetCurrentKey(OptionsManager.keyboard[ControlAction.Up]);
             optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyDown).SetCurrentKey(OptionsManager.keyboard[ControlAction.Down]);
             optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyLeft).SetCurrentKey(OptionsManager.keyboard[ControlAction.Left]);
             optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyRight).SetCurrentKey(OptionsManager.keyboard[ControlAction.Right]);
             optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyShoot).SetCurrentKey(OptionsManager.keyboard[ControlAction.Shoot]);
-            optionsMenuItems[MenuPage2.Gamepad].GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectItem(InputManager.Gamepad().GetButtonName(OptionsManager.gamepad[ControlAction.Move]));
+            optionsMenuItems[MenuPage2.Gamepad].GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectItem(InputManager.Gamepad.GetButtonLabel(OptionsManager.gamepad[ControlAction.Move]));
             optionsMenuItems[MenuPage2.Gamepad].GetItem<GamepadBindingItem>(OptionItem.BtnShoot).SetGamepadButton(OptionsManager.gamepad[ControlAction.Shoot]);
         }
 
@@ -150,7 +150,7 @@ namespace Arcade {
             // early so its closing input is not passed on.
             if (popup != null) {
                 popup.Initialize();
-                if (popup.IsDone) {
+                if (popup.IsDone()) {
                     popup = null;
                     return;
                 }
@@ -162,7 +162,7 @@ namespace Arcade {
 
                 // Mouse click wins over cancel and confirm in the same frame, so one press never
                 // activates twice.
-                if (InputManager.Mouse().IsClicked(MouseButton.Left) && InputManager.Mouse().IsOver(frame)) {
+                if (InputManager.Mouse.IsButtonPressed(MouseButton.Left) && InputManager.Mouse.ContainsCursor(frame)) {
                     currentItem.SelectByMouse();
                     currentItem.Activate();
                 } else if (InputManager.IsCancelPressed()) {
@@ -182,13 +182,13 @@ namespace Arcade {
                 // When the mouse has left a selection and a key or button is pressed, selection
                 // jumps back to the first item.
                 if (currentItem.HasSelection()) {
-                    if (InputManager.Keyboard().IsAnyKeyPressed() || InputManager.Gamepad().IsAnyButtonPressed()) {
+                    if (InputManager.Keyboard.HasPressedKeys() || InputManager.Gamepad.HasAnyJustPressed()) {
                         currentItem.SelectIndex(0);
                     }
                 }
 
-                if (InputManager.Mouse().HasMoved()) {
-                    if (InputManager.Mouse().IsOver(frame)) {
+                if (InputManager.Mouse.HasMoved()) {
+                    if (InputManager.Mouse.ContainsCursor(frame)) {
                         currentItem.SelectByMouse();
                     } else {
                         // Index -1 means no item is selected while the pointer is outside the

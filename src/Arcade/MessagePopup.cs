@@ -37,7 +37,7 @@ namespace Arcade
         {
             // The frame is set in Draw, so before the first draw it is empty and a mouse click
             // cannot hit it.
-            if (InputManager.IsCancelPressed() || InputManager.IsConfirmPressed(frame.Contains(InputManager.Mouse().Position())))
+            if (InputManager.IsCancelPressed() || InputManager.IsConfirmPressed(frame.Contains(InputManager.Mouse.Position)))
                 SetClosed(true);
         }
 

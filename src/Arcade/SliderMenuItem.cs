@@ -63,14 +63,14 @@ namespace Arcade
 		/// </summary>
 		public void Initialize()
 		{
-			if (InputManager.Mouse().IsButtonReleased(MouseButton.Left))
+			if (InputManager.Mouse.IsButtonReleased(MouseButton.Left))
 			{
 				SetClosed(true);
 				return;
 			}
 			// Each pixel right of the menu start is one percent, clamped to 0..100; for example a
 			// mouse X of StartPosition.X + 51 gives 50.
-			int position = Math.Min(Math.Max(InputManager.Mouse().GetPosition().X - MenuScreen.StartPosition.X - 1, 0), 100);
+			int position = Math.Min(Math.Max(InputManager.Mouse.Position.X - MenuScreen.StartPosition.X - 1, 0), 100);
 			// onDrag fires only when the value actually changes.
 			if ((int)GetValue() != position)
 			{
@@ -106,7 +106,7 @@ namespace Arcade
 			return true;
 		}
 
-		public void Render(SpriteBatch spriteBatch)
+		public void Draw(SpriteBatch spriteBatch)
 		{
 		}
 	}

@@ -91,7 +91,7 @@ namespace Arcade {
                 stats.score += CalculateScoreIncrement();
             }
 
-            if (InputManager.IsConfirmPressed(InputManager.Mouse().IsInsideWindow())) {
+            if (InputManager.IsConfirmPressed(InputManager.Mouse.IsOnScreen)) {
                 stats.level++;
                 // Confirming early jumps straight to the final score so the total is never lost by
                 // skipping.

@@ -97,7 +97,7 @@ namespace Arcade
 			Leader = new BlossomPlayer();
 			LoadLevel();
 			System.Threading.Thread.Sleep(100);
-			base.FinishLoading();
+			base.LoadContent();
 		}
 
 		private string StageName()
@@ -438,7 +438,7 @@ namespace Arcade
 		protected override void LoadContent()
 		{
 			background = ContentLoader.Load<Texture2D>("Textures/Menu/Loading", true);
-			base.FinishLoading();
+			base.LoadContent();
 		}
 
 		public void BeginLoading()

@@ -114,9 +114,9 @@ namespace Enemies
             this.position.Y = Math.Min(Math.Max(this.position.Y, -GetOrigin().Y), 256 - GetOrigin().Y);
         }
 
-        public override void Update7(GameScreen scene)
+        public override void Update(GameScreen scene)
         {
-            base.Update2(scene);
+            base.Update(scene);
 
             for (int i = 0; i < this.weapons.Length; i++)
                 this.weapons[i].UpdateWeapon(this, scene);
@@ -151,8 +151,8 @@ namespace Enemies
                         case AttackPhase.Move:
                             // The boss only tracks sideways while the player is outside its
                             // vertical column.
-                            if (!IsOnGround(scene.Leader().GetBounds()))
-                                MoveX(scene.Leader().GetWorldPosition());
+                            if (!IsOnGround(scene.Leader.GetBounds()))
+                                MoveX(scene.Leader.GetWorldPosition());
                             if (!this.timerAttack.IsRunning())
                             {
                                 this.attack = AttackPhase.Animate;
@@ -201,10 +201,10 @@ namespace Enemies
                     ClearHitbox();
                     // Moves vertically when over the player, otherwise sideways, so it closes in
                     // on both axes in turn.
-                    if (IsOnGround(scene.Leader().GetBounds()))
-                        MoveY(scene.Leader().GetWorldPosition());
+                    if (IsOnGround(scene.Leader.GetBounds()))
+                        MoveY(scene.Leader.GetWorldPosition());
                     else
-                        MoveX(scene.Leader().GetWorldPosition());
+                        MoveX(scene.Leader.GetWorldPosition());
 
                     this.timerSpecial.Tick();
                     if (!this.timerSpecial.IsRunning())
@@ -225,7 +225,7 @@ namespace Enemies
             }
         }
 
-        public override void OnHit()
+        public override void Kill()
         {
             // The body only takes damage in the chase phase; before that, hits go to the weapon
             // whose hitbox is active.
@@ -243,11 +243,11 @@ namespace Enemies
                 this.weapons[this.hitboxIndex].TakeDamage();
         }
 
-        public override void Draw10(SpriteBatch spriteBatch)
+        public override void Draw(SpriteBatch spriteBatch)
         {
             for (int i = 0; i < this.weapons.Length; i++)
                 this.weapons[i].DrawAt(spriteBatch, this.position + GetOrigin());
-            base.Draw2(spriteBatch);
+            base.Draw(spriteBatch);
 
             if (this.hasBeenHit > 0)
             {
@@ -483,7 +483,7 @@ namespace Enemies
                 }
             }
 
-            public override void DrawWeapon(SpriteBatch spriteBatch, Vector2 scenePos)
+            public override void DrawAt(SpriteBatch spriteBatch, Vector2 scenePos)
             {
                 foreach (BossBall ball in this.balls)
                     ball.DrawAt(spriteBatch, scenePos - GetOrigin());
@@ -511,7 +511,7 @@ namespace Enemies
 
             public RapidGun(bool inverse) : base(1, inverse) { }
 
-            public override void UpdateWeapon2(Boss boss, GameScreen scene)
+            public override void UpdateWeapon(Boss boss, GameScreen scene)
             {
                 base.UpdateWeapon(boss, scene);
                 if (this.shootRapid > 0)
@@ -524,7 +524,7 @@ namespace Enemies
                 }
             }
 
-            public override void FireWeapon2(Boss boss, GameScreen scene)
+            public override void FireWeapon(Boss boss, GameScreen scene)
             {
                 if (!IsDestroyed())
                     this.shootRapid = shootDelay * 4;
@@ -535,7 +535,7 @@ namespace Enemies
         {
             public SpreadGun(bool inverse) : base(2, inverse) { }
 
-            public override void FireWeapon3(Boss boss, GameScreen scene)
+            public override void FireWeapon(Boss boss, GameScreen scene)
             {
                 if (!IsDestroyed())
                 {

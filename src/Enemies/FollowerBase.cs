@@ -45,8 +45,8 @@ namespace Enemies {
             }
             else
             {
-                Vector2 toSlot = Arcade.Angle.Subtract(GetWorldPosition(), screen.Leader().GetWorldPosition() + offset);
-                Vector2 toLeader = Arcade.Angle.Subtract(GetWorldPosition(), screen.Leader().GetWorldPosition());
+                Vector2 toSlot = Arcade.Angle.Subtract(GetWorldPosition(), screen.Leader.GetWorldPosition() + offset);
+                Vector2 toLeader = Arcade.Angle.Subtract(GetWorldPosition(), screen.Leader.GetWorldPosition());
                 Arcade.Angle angle = Arcade.Angle.FromVector(toSlot);
                 // Accelerates only when far from its slot or crowding the leader; otherwise it
                 // coasts to a stop.
