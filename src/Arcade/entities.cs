@@ -464,7 +464,9 @@ namespace Arcade
 				ShapeDrawing.DrawLineScaled(spriteBatch, position, new Vector2(OptionsManager.ToPixels(WindowHost.Width), OptionsManager.ToPixels(WindowHost.Height))
 					, new Color(Palette.PinkBG, IsFullyShaded ? 0.5f : shade / (float)Speed), 0f);
 			}
-			else
+			// On DesktopGL the background loaded by the loading thread exists only after the first
+			// frame has run, so that frame shows nothing.
+			else if (background != null)
 			{ SpriteExtensions.DrawTexture(spriteBatch, background, position, SpriteEffects.None, null, null, 1f, 0f); }
 
 			spriteBatch.End();
