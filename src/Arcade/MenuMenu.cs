@@ -271,12 +271,12 @@ namespace Arcade
 
 		private void OpenKeyboard()
 		{
-			menu.SetCurrentPage(MenuPage2.Keyboard, "KEYBOARD");
+			menu.SetCurrentPage(MenuPage2.Keyboard, "KEYBOARD", true);
 		}
 
 		private void OpenGamepad()
 		{
-			menu.SetCurrentPage(MenuPage2.Gamepad, "GAMEPAD");
+			menu.SetCurrentPage(MenuPage2.Gamepad, "GAMEPAD", true);
 		}
 
 		private void ResetControls()

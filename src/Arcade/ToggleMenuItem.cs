@@ -4,7 +4,8 @@ using Microsoft.Xna.Framework;
 namespace Arcade
 {
     /// <summary>
-    /// Yes/No row. Activate and MovePrevious both flip it, while MoveNext does nothing.
+    /// Yes/No row. Activate runs the row's action, which flips it along with what it stands for;
+    /// MovePrevious only flips it, while MoveNext does nothing.
     /// </summary>
     class ToggleMenuItem: MenuItem
     {
@@ -39,11 +40,6 @@ namespace Arcade
             // The value is drawn 110 pixels right of the label.
             TextRenderer.DrawWrappedText(@do, TextStyle.TextRole.Menu, IsOn() ? "[YES]" : "[NO]", new Vector2(MenuScreen.StartPosition.X + 110, @as), TextAlignment.TopLeft, Palette.GetToggleColor(by));
             return true;
-        }
-
-        public override void Activate()
-        {
-            Toggle();
         }
 
         public override void MovePrevious()
