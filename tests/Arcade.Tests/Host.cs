@@ -6,6 +6,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
@@ -94,8 +95,9 @@ namespace Arcade.Tests
         /// </summary>
         public static T Show<T>(Action<MainGame> show) where T : GameScreen2
         {
+            Run("xdotool", "windowfocus --sync " + window);
             Do(() => show(game));
-            WaitUntil(() => Screen is T && !Screen.IsLoaded);
+            WaitUntil(() => Screen is T && !Screen.IsLoaded && game.IsActive);
             Frames(10);
             return (T)Get(() => Screen);
         }
@@ -125,7 +127,7 @@ namespace Arcade.Tests
         {
             Frames(Program.FPS + 2);
             Press(Keys.Enter);
-            WaitUntil(() => Field(owner, field) == null);
+            WaitUntil(() => Field(owner, field) == null || Screen != owner);
         }
 
         public static string XName(Keys key)
@@ -165,7 +167,12 @@ namespace Arcade.Tests
         /// </summary>
         public static void MoveMouse(int x, int y)
         {
-            Run("xdotool", $"mousemove --window {window} {x} {y}");
+            // A relative move goes through XTest, whose motion SDL follows; it does not see a warp.
+            Match at = Regex.Match(Run("xdotool", "getwindowgeometry " + window), @"Position: (\d+),(\d+)");
+            Match now = Regex.Match(Run("xdotool", "getmouselocation"), @"x:(\d+) y:(\d+)");
+            int dx = int.Parse(at.Groups[1].Value) + x - int.Parse(now.Groups[1].Value);
+            int dy = int.Parse(at.Groups[2].Value) + y - int.Parse(now.Groups[2].Value);
+            Run("xdotool", $"mousemove_relative -- {dx} {dy}");
             Frames(2);
         }
 
@@ -200,7 +207,12 @@ namespace Arcade.Tests
 
         public static object Call(object owner, string name, params object[] args)
         {
-            return owner.GetType().GetMethod(name, All).Invoke(owner, args);
+            for (Type type = owner.GetType(); ; type = type.BaseType)
+            {
+                MethodInfo method = type.GetMethod(name, All | BindingFlags.DeclaredOnly);
+                if (method != null)
+                    return method.Invoke(owner, args);
+            }
         }
 
         public static string Run(string file, string args)
