@@ -11,11 +11,15 @@ namespace Arcade.Tests
 
         private static void Load(string text)
         {
-            if (text == null)
-                File.Delete(file);
-            else
-                File.WriteAllText(file, text);
-            Host.Do(() => { OptionsManager.ResetBindings(); OptionsManager.Load(); });
+            Host.Do(() =>
+            {
+                if (text == null)
+                    File.Delete(file);
+                else
+                    File.WriteAllText(file, text);
+                OptionsManager.ResetBindings();
+                OptionsManager.Load();
+            });
         }
 
         [Fact]
@@ -49,9 +53,9 @@ namespace Arcade.Tests
         {
             string log = Host.BesideProgram(AppDomain.CurrentDomain.FriendlyName + ".error.log");
             long before = File.Exists(log) ? new FileInfo(log).Length : 0;
-            File.WriteAllText(file, "not a settings file");
             bool reported = Host.Get(() =>
             {
+                File.WriteAllText(file, "not a settings file");
                 OptionsManager.ResetBindings();
                 OptionsManager.MasterVolume = 0.5f;
                 OptionsManager.Load();
