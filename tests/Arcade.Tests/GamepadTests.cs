@@ -104,8 +104,8 @@ namespace Arcade.Tests
                 Host.WaitUntil(() => Host.Screen is MenuScreen);
 
                 // The Shoot binding waits for one pad button; a move button is refused.
-                menu = MenuTests.Options();
-                Host.Do(() => { menu.SetCurrentPage(MenuPage2.Gamepad, "GAMEPAD", true); MenuTests.Page(menu).SelectById(OptionItem.BtnShoot); });
+                menu = MenuTests.ControlsPage(OptionItem.Gamepad);
+                MenuTests.Select(menu, OptionItem.BtnShoot);
                 pad.Press(VirtualPad.A);
                 Assert.NotNull(Host.Get(() => Host.Field(menu, "popup")));
                 pad.Press(VirtualPad.DDown);

@@ -19,7 +19,7 @@ namespace Arcade.Tests
 
         private static OptionItem Selected(MenuScreen menu) => Page(menu).GetSelectedId();
 
-        private static void Select(MenuScreen menu, OptionItem item)
+        internal static void Select(MenuScreen menu, OptionItem item)
         {
             for (int i = 0; i < 8 && Host.Get(() => Selected(menu)) != item; i++)
                 Host.Press(Keys.Down);
@@ -35,10 +35,25 @@ namespace Arcade.Tests
             return menu;
         }
 
+        /// <summary>
+        /// OPTIONS, then Controls, then the Keyboard or Gamepad page.
+        /// </summary>
+        internal static MenuScreen ControlsPage(OptionItem page)
+        {
+            MenuScreen menu = Options();
+            Select(menu, OptionItem.Controls);
+            Host.Press(Keys.Enter);
+            Select(menu, page);
+            Host.Press(Keys.Enter);
+            return menu;
+        }
+
         [Fact]
         public void TheTitleMenuMovesWithKeysAndTheMouseAndConfirmPressesTheButton()
         {
             MenuScreen menu = Host.Title();
+            // The music starts about a second after the title screen.
+            Host.WaitUntil(() => MediaPlayer.State == MediaState.Playing, 5);
             Assert.Equal(0, Host.Get(() => Highlighted(menu)));
             Host.Press(Keys.Down);
             Host.Press(Keys.S);
@@ -116,11 +131,7 @@ namespace Arcade.Tests
         [Fact]
         public void ControlsRebindKeysRefusingExcludedAndTakenOnesAndResetRestoresTheDefaults()
         {
-            MenuScreen menu = Options();
-            Select(menu, OptionItem.Controls);
-            Host.Press(Keys.Enter);
-            Select(menu, OptionItem.Keyboard);
-            Host.Press(Keys.Enter);
+            MenuScreen menu = ControlsPage(OptionItem.Keyboard);
             Select(menu, OptionItem.KeyUp);
             var picture = Host.Get(() => Host.Field(menu, "gamepadSky"));
             Assert.True(Host.Get(() => (bool)Host.Field(picture, "show")));
@@ -157,11 +168,7 @@ namespace Arcade.Tests
         [Fact]
         public void TheGamepadMoveChoiceCyclesPastAChoiceThatClashesWithShoot()
         {
-            MenuScreen menu = Options();
-            Select(menu, OptionItem.Controls);
-            Host.Press(Keys.Enter);
-            Select(menu, OptionItem.Gamepad);
-            Host.Press(Keys.Enter);
+            MenuScreen menu = ControlsPage(OptionItem.Gamepad);
             Select(menu, OptionItem.BtnMove);
             Host.Press(Keys.Right);
             Assert.Equal(GamepadButton.LS, Host.Get(() => OptionsManager.gamepad[ControlAction.Move]));
