@@ -85,6 +85,8 @@ namespace Arcade.Tests
             Host.Press(Keys.F1);
             Assert.Same(Host.Game.Help, Host.Get(() => Host.Field(menu, "textBox")));
             Assert.Contains(((string[])Host.Field(Host.Game.Help, "message")), line => line.Contains(Program.Version));
+            // The widest help line fits the Menu font's dialog inside the window's left edge.
+            Assert.InRange(((Vector2)Host.Field(Host.Game.Help, "center")).X - (int)Host.Field(Host.Game.Help, "width") / 2, 0, 720);
             Host.CloseDialog(menu, "textBox");
 
             GameScreen stage = Host.Stage(1);
