@@ -91,12 +91,20 @@ namespace Arcade.Tests
         }
 
         /// <summary>
-        /// Switches to a screen on the game thread and waits until it has loaded.
+        /// Switches to a screen on the game thread and waits until it has loaded. The switch waits
+        /// for the current screen to finish loading, as the game itself never switches during a
+        /// load: the switch unloads the content that the loader is using.
         /// </summary>
         public static T Show<T>(Action<MainGame> show) where T : GameScreen2
         {
             Run("xdotool", "windowfocus --sync " + window);
-            Do(() => show(game));
+            WaitUntil(() =>
+            {
+                if (Screen.IsLoaded)
+                    return false;
+                show(game);
+                return true;
+            });
             WaitUntil(() => Screen is T && !Screen.IsLoaded && game.IsActive);
             Frames(10);
             return (T)Get(() => Screen);

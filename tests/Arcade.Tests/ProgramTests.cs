@@ -34,12 +34,12 @@ namespace Arcade.Tests
         }
 
         /// <summary>
-        /// The colour of one pixel of the window, read off the screen.
+        /// The colour of one pixel of the window, read off the window itself so that no other
+        /// window can answer for it; empty while the window does not show yet.
         /// </summary>
         private static string Pixel(string window, int x, int y)
         {
-            Match at = Regex.Match(Host.Run("xdotool", "getwindowgeometry " + window), @"Position: (\d+),(\d+)");
-            string text = Host.Run("import", $"-window root -crop 1x1+{int.Parse(at.Groups[1].Value) + x}+{int.Parse(at.Groups[2].Value) + y} txt:-");
+            string text = Host.Run("import", $"-window {window} -crop 1x1+{x}+{y} txt:-");
             return Regex.Match(text, @"srgb\((\d+,\d+,\d+)").Groups[1].Value;
         }
 
