@@ -34,8 +34,8 @@ namespace Arcade.Tests
         }
 
         /// <summary>
-        /// The colour of one pixel of the window, read off the window itself so that no other
-        /// window can answer for it; empty while the window does not show yet.
+        /// The colour of one pixel of the window, read off the window itself; empty while the
+        /// window does not show yet.
         /// </summary>
         private static string Pixel(string window, int x, int y)
         {
@@ -45,16 +45,19 @@ namespace Arcade.Tests
 
         /// <summary>
         /// Confirms on the title (closing the welcome dialog, then pressing PLAY) until the stage
-        /// colour shows.
+        /// colour shows. Until the program first draws, its window still holds the picture of the
+        /// window under it, so a stage counts only after the program's own loading screen or title.
         /// </summary>
         private static string PlayUntilStage(string window)
         {
             string[] stages = { "68,84,49", "136,134,50", "34,36,36" };
+            bool drawn = false;
             for (int i = 0; i < 30; i++)
             {
                 string colour = Pixel(window, 30, 30);
-                if (stages.Contains(colour))
+                if (drawn && stages.Contains(colour))
                     return colour;
+                drawn |= colour != "" && !stages.Contains(colour);
                 Key(window, "Return");
                 Thread.Sleep(1000);
             }
