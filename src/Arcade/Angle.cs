@@ -24,7 +24,8 @@ namespace Arcade
 
 		public static Angle FromVector(Vector2 vector)
 		{
-			// Atan2(-x, y) gives the angle of the vector.
+			// Atan2(-x, y) gives the angle pointing against the vector, so callers pass
+			// Subtract(position, target) to get the heading toward the target.
 			return (float)Math.Atan2(0f - vector.X, vector.Y);
 		}
 

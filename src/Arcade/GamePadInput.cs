@@ -174,7 +174,7 @@ namespace Arcade
         {
             foreach (GamepadButton button in Enum.GetValues(typeof(GamepadButton)))
             {
-                if (this.IsJustPressed(button))
+                if (button != GamepadButton.None && this.IsJustPressed(button))
                 {
                     return true;
                 }

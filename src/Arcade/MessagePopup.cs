@@ -51,7 +51,7 @@ namespace Arcade
             frame.Y -= frame.Height / 2;
             ShapeDrawing.FillRectangle(ai, frame, Palette.Purple);
             ShapeDrawing.DrawRectangleOutline(ai, frame, Palette.Pink, 7);
-            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, message, new Vector2(WindowHost.Center, WindowHost.Middle - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), numberOfLines==1?TextAlignment.MiddleCenter:TextAlignment.TopCenter, Palette.White, null, null, null, null, WindowHost.Width - 40);
+            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, message, new Vector2(WindowHost.Center, WindowHost.Middle - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), numberOfLines==1?TextAlignment.MiddleCenter:TextAlignment.TopCenter, Palette.White, null, null, null, null, frame.Width - 40);
             TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, "OK", new Vector2(WindowHost.Center, frame.Bottom - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), TextAlignment.BottomCenter);
         }
     }

@@ -97,7 +97,7 @@ namespace Arcade
             text = "";
             foreach (string word in words)
             {
-                if (TextRenderer.font[role].Font.MeasureString(line + word).Length() > maxWidth)
+                if (TextRenderer.font[role].Font.MeasureString(line + word).X > maxWidth)
                 {
                     text = text + line + "\n";
                     line = "";
@@ -230,10 +230,10 @@ namespace Arcade
             // Names containing "mouse" become mouse icons and anything else becomes a key cap. The
             // placeholder then turns back into '[' so splitting on it later lines up with the keys
             // list.
-            while (content.IndexOf(keyOpenChar) > -1 && content.IndexOf(keyCloseChar) > -1)
+            while (content.IndexOf(keyOpenChar) > -1 && content.IndexOf(keyCloseChar, content.IndexOf(keyOpenChar)) > -1)
             {
                 int start = content.IndexOf(keyOpenChar);
-                int length = content.IndexOf(keyCloseChar) - start + 1;
+                int length = content.IndexOf(keyCloseChar, start) - start + 1;
                 string key = content.Substring(start + 1, length - 2);
                 if (key.Contains("mouse"))
                 {
@@ -396,7 +396,7 @@ namespace Arcade
                 this.stringOffset = 0;
                 if (this.scale < 0.5f)
                 {
-                    this.stringOffset = this.Width % 2 != 0 ? 0 : 1;
+                    this.stringOffset = this.Width % 2 != 0 ? 1 : 0;
                     this.scale = 0.5f + (float)this.stringOffset / (float)InputManager.Touch.IconSize;
                     this.stringOffset += (int)(((float)InputManager.Touch.IconSize / 2f - (float)this.Width) / 2f);
                 }

@@ -462,7 +462,7 @@ namespace Arcade
 			if (IsLoading)
 			{
 				ShapeDrawing.DrawLineScaled(spriteBatch, position, new Vector2(OptionsManager.ToPixels(WindowHost.Width), OptionsManager.ToPixels(WindowHost.Height))
-					, new Color(Palette.PinkBG, IsFullyShaded ? 0.5f : shade / (float)Speed), 0f);
+					, new Color(Palette.PinkBG, IsFullyShaded ? 0.5f : shade / (float)Speed / 2f), 0f);
 			}
 			// On DesktopGL the background loaded by the loading thread exists only after the first
 			// frame has run, so that frame shows nothing.

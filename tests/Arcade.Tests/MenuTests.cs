@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
@@ -149,6 +150,14 @@ namespace Arcade.Tests
             Host.WaitUntil(() => Host.Field(menu, "popup") == null);
             Assert.Equal(Keys.W, Host.Get(() => OptionsManager.keyboard[ControlAction.Up]));
             Assert.Contains("action=\"Up\" button=\"W\"", File.ReadAllText(Host.BesideProgram("Settings")));
+            // A closing bracket before a key's opening one is drawn as text.
+            Host.Do(() =>
+            {
+                var batch = new SpriteBatch(Host.Game.GraphicsDevice);
+                batch.Begin();
+                batch.DrawMarkupText(TextStyle.TextRole.Menu, "a] [W]", Vector2.Zero);
+                batch.End();
+            });
 
             // Esc cancels a capture and keeps the key.
             Host.Press(Keys.Enter);
