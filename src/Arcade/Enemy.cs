@@ -25,7 +25,7 @@ namespace Arcade {
         /// Movement strategy. Subclasses set speed in pixels per tick and may redefine the
         /// off-screen test.
         /// </summary>
-        protected abstract class Behavior2
+        protected abstract class BehaviorBase
         {
             protected float speed;
 
@@ -79,7 +79,7 @@ namespace Arcade {
         /// <summary>
         /// Crosses the 416-pixel field sideways at 4 px/tick, starting just off one edge.
         /// </summary>
-        protected class HorizontalSweep : Behavior2
+        protected class HorizontalSweep : BehaviorBase
         {
             protected override bool IsPastEdge(Enemy enemy)
             {
@@ -111,7 +111,7 @@ namespace Arcade {
         /// <summary>
         /// Falls straight down and leaves once its top passes y = 416.
         /// </summary>
-        protected class VerticalDescent : Behavior2
+        protected class VerticalDescent : BehaviorBase
         {
             protected override bool IsPastEdge(Enemy enemy)
             {
@@ -347,7 +347,7 @@ namespace Arcade {
         /// up. An unknown path letter leaves the list empty, so the foe is removed on its first
         /// move.
         /// </summary>
-        protected class WaypointPath : Behavior2
+        protected class WaypointPath : BehaviorBase
         {
             private System.Collections.Generic.List<Vector2> points;
 
@@ -488,7 +488,7 @@ namespace Arcade {
 
         private Direction direction;
 
-        protected Behavior2 Behavior;
+        protected BehaviorBase Behavior;
 
         protected Shooter shoot;
 

@@ -16,7 +16,7 @@ namespace Arcade
 
         SpriteBatch spriteBatch;
         private LoadingScreen loadingScreen;
-        private GameScreen2 screen;
+        private ScreenBase screen;
         private Thread backgroundThread;
         private bool isLoading;
 
@@ -118,7 +118,7 @@ namespace Arcade
         /// The shade starts and old content is unloaded and disposed before the new screen
         /// initializes, so the new screen loads its content after the unload.
         /// </summary>
-        private void ScreenSwitch(GameScreen2 screen, bool unloadScreenContent = false)
+        private void ScreenSwitch(ScreenBase screen, bool unloadScreenContent = false)
         {
             InputManager.Mouse.Reset(unloadScreenContent);
 	        loadingScreen.StartShade();

@@ -7,7 +7,7 @@ namespace Arcade {
     /// Title screen that hosts the main menu and, when options are enabled, one of four option
     /// pages drawn inside a fixed frame, with popups and text dialogs layered on top.
     /// </summary>
-    class MenuScreen : GameScreen2 {
+    class MenuScreen : ScreenBase {
         public static Point StartPosition;
         private Rectangle frame;
         private Texture2D background;
@@ -20,25 +20,25 @@ namespace Arcade {
         /// Keyed by page id so ReturnToOptions can swap to whichever page the current one reports
         /// through GetMenuId.
         /// </summary>
-        private Dictionary<MenuPage2, MenuPage> optionsMenuItems;
+        private Dictionary<MenuPageId, MenuPage> optionsMenuItems;
         private IPopup popup;
         private Dialog screenOptions;
         private ContinueDialog textBox;
 
         public MenuScreen(MainGame engine) : base(engine) {
             Name = "menu";
-            optionsMenuItems = new Dictionary<MenuPage2, MenuPage>();
-            optionsMenuItems[MenuPage2.Options] = new SoundOptionsPage(engine, this);
-            optionsMenuItems[MenuPage2.Controls] = new OptionsPage(engine, this);
-            optionsMenuItems[MenuPage2.Keyboard] = new KeyboardControlsPage(engine, this);
-            optionsMenuItems[MenuPage2.Gamepad] = new ControlsPage(engine, this);
+            optionsMenuItems = new Dictionary<MenuPageId, MenuPage>();
+            optionsMenuItems[MenuPageId.Options] = new SoundOptionsPage(engine, this);
+            optionsMenuItems[MenuPageId.Controls] = new OptionsPage(engine, this);
+            optionsMenuItems[MenuPageId.Keyboard] = new KeyboardControlsPage(engine, this);
+            optionsMenuItems[MenuPageId.Gamepad] = new ControlsPage(engine, this);
             // Static and set here, before the frame is built in LoadContent, which offsets it by
             // 25 pixels: (157,108) gives a frame starting at (132,83).
             StartPosition = new Point(157, 108);
             // Must run after all four pages exist, since it writes into the Options, Keyboard and
             // Gamepad pages.
             BindMenuValues();
-            currentItem = optionsMenuItems[MenuPage2.Options];
+            currentItem = optionsMenuItems[MenuPageId.Options];
             options = new MainMenuScreen(engine, this);
             // Waits Program.FPS ticks, about one second, before resuming music; the timer is only
             // ticked while the window is active.
@@ -66,7 +66,7 @@ namespace Arcade {
         /// <summary>
         /// Throws if the page id has no entry in the page dictionary.
         /// </summary>
-        public void SetCurrentPage(MenuPage2 itemType, string header, bool swapGamepadSky = false) {
+        public void SetCurrentPage(MenuPageId itemType, string header, bool swapGamepadSky = false) {
             currentItem = optionsMenuItems[itemType];
             if (swapGamepadSky) {
                 // gamepadSky is created in LoadContent, so this must not be called before content
@@ -90,15 +90,15 @@ namespace Arcade {
         /// the pages show the saved values.
         /// </summary>
         public void BindMenuValues() {
-            optionsMenuItems[MenuPage2.Options].GetItem<ToggleMenuItem>(OptionItem.Fullscreen).SetValue(OptionsManager.IsFullscreen);
-            optionsMenuItems[MenuPage2.Options].GetItem<SliderMenuItem>(OptionItem.Volume).SetValue((int)OptionsManager.MasterVolumePercent);
-            optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyUp).SetCurrentKey(OptionsManager.keyboard[ControlAction.Up]);
-            optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyDown).SetCurrentKey(OptionsManager.keyboard[ControlAction.Down]);
-            optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyLeft).SetCurrentKey(OptionsManager.keyboard[ControlAction.Left]);
-            optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyRight).SetCurrentKey(OptionsManager.keyboard[ControlAction.Right]);
-            optionsMenuItems[MenuPage2.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyShoot).SetCurrentKey(OptionsManager.keyboard[ControlAction.Shoot]);
-            optionsMenuItems[MenuPage2.Gamepad].GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectItem(InputManager.Gamepad.GetButtonLabel(OptionsManager.gamepad[ControlAction.Move]));
-            optionsMenuItems[MenuPage2.Gamepad].GetItem<GamepadBindingItem>(OptionItem.BtnShoot).SetGamepadButton(OptionsManager.gamepad[ControlAction.Shoot]);
+            optionsMenuItems[MenuPageId.Options].GetItem<ToggleMenuItem>(OptionItem.Fullscreen).SetValue(OptionsManager.IsFullscreen);
+            optionsMenuItems[MenuPageId.Options].GetItem<SliderMenuItem>(OptionItem.Volume).SetValue((int)OptionsManager.MasterVolumePercent);
+            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyUp).SetCurrentKey(OptionsManager.keyboard[ControlAction.Up]);
+            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyDown).SetCurrentKey(OptionsManager.keyboard[ControlAction.Down]);
+            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyLeft).SetCurrentKey(OptionsManager.keyboard[ControlAction.Left]);
+            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyRight).SetCurrentKey(OptionsManager.keyboard[ControlAction.Right]);
+            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyShoot).SetCurrentKey(OptionsManager.keyboard[ControlAction.Shoot]);
+            optionsMenuItems[MenuPageId.Gamepad].GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectItem(InputManager.Gamepad.GetButtonLabel(OptionsManager.gamepad[ControlAction.Move]));
+            optionsMenuItems[MenuPageId.Gamepad].GetItem<GamepadBindingItem>(OptionItem.BtnShoot).SetGamepadButton(OptionsManager.gamepad[ControlAction.Shoot]);
         }
 
         protected override void LoadContent() {
@@ -122,7 +122,7 @@ namespace Arcade {
 
             musicDelay.Tick();
             if (InputManager.IsFullscreenToggled()) {
-                (optionsMenuItems[MenuPage2.Options] as SoundOptionsPage).ToggleFullscreen();
+                (optionsMenuItems[MenuPageId.Options] as SoundOptionsPage).ToggleFullscreen();
             }
 
             // Help is blocked while a popup is open, so it cannot cover a popup waiting for input.
@@ -155,8 +155,8 @@ namespace Arcade {
                     return;
                 }
             } else {
-                if (currentItem == optionsMenuItems[MenuPage2.Keyboard] ||
-                    currentItem == optionsMenuItems[MenuPage2.Gamepad]) {
+                if (currentItem == optionsMenuItems[MenuPageId.Keyboard] ||
+                    currentItem == optionsMenuItems[MenuPageId.Gamepad]) {
                     gamepadSky.MoveTo(currentItem.GetSelectedId());
                 }
 

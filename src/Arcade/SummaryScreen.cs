@@ -5,7 +5,7 @@ namespace Arcade {
     /// <summary>
     /// Stage-clear screen that counts the level bonus into the score a step per frame.
     /// </summary>
-    class SummaryScreen : GameScreen2 {
+    class SummaryScreen : ScreenBase {
         private Texture2D[] backgrounds;
         private float backgroundIndex;
         private Texture2D girls;

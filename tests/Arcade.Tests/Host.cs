@@ -47,7 +47,7 @@ namespace Arcade.Tests
             }
         }
 
-        public static GameScreen2 Screen => (GameScreen2)Field(game, "screen");
+        public static ScreenBase Screen => (ScreenBase)Field(game, "screen");
 
         private static void Start()
         {
@@ -95,7 +95,7 @@ namespace Arcade.Tests
         /// for the current screen to finish loading, as the game itself never switches during a
         /// load: the switch unloads the content that the loader is using.
         /// </summary>
-        public static T Show<T>(Action<MainGame> show) where T : GameScreen2
+        public static T Show<T>(Action<MainGame> show) where T : ScreenBase
         {
             Run("xdotool", "windowfocus --sync " + window);
             WaitUntil(() =>

@@ -6,7 +6,7 @@ namespace Arcade
 	using Microsoft.Xna.Framework.Graphics;
 	using Enemies;
 
-	internal class GameScreen : GameScreen2
+	internal class GameScreen : ScreenBase
 	{
 		public static readonly Vector2 RenderPos = new Vector2(90, 46);
 
@@ -409,7 +409,7 @@ namespace Arcade
 	}
 
 	/// INTERMISSION INFO
-	internal class LoadingScreen : GameScreen2
+	internal class LoadingScreen : ScreenBase
 	{
 		/// VARIABLES
 		public const int Speed = 4;

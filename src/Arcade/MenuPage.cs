@@ -13,20 +13,20 @@ namespace Arcade
 
 		protected MenuScreen menu;
 
-		private MenuPage2 menuId;
+		private MenuPageId menuId;
 
 		private List<MenuItem> items;
 
 		private int selectedIndex;
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public MenuPage2 GetMenuId()
+		public MenuPageId GetMenuId()
 		{
 			return menuId;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private void SetMenuId(MenuPage2 id)
+		private void SetMenuId(MenuPageId id)
 		{
 			menuId = id;
 		}
@@ -66,7 +66,7 @@ namespace Arcade
 			SetSelectedIndex(0);
 		}
 
-		protected void OpenMenu(MenuPage2 id)
+		protected void OpenMenu(MenuPageId id)
 		{
 			SetMenuId(id);
 			// Starts on the Back item; if there is none, the selection is -1.
@@ -266,17 +266,17 @@ namespace Arcade
 			AddItem(new MenuItem(OptionItem.None));
 			AddItem(new MenuItem(OptionItem.DefaultControls, "Reset", ResetControls));
 			AddItem(new MenuItem(OptionItem.Back, "Back", menuScreen.ReturnToOptions));
-			OpenMenu(MenuPage2.Options);
+			OpenMenu(MenuPageId.Options);
 		}
 
 		private void OpenKeyboard()
 		{
-			menu.SetCurrentPage(MenuPage2.Keyboard, "KEYBOARD", true);
+			menu.SetCurrentPage(MenuPageId.Keyboard, "KEYBOARD", true);
 		}
 
 		private void OpenGamepad()
 		{
-			menu.SetCurrentPage(MenuPage2.Gamepad, "GAMEPAD", true);
+			menu.SetCurrentPage(MenuPageId.Gamepad, "GAMEPAD", true);
 		}
 
 		private void ResetControls()
@@ -303,7 +303,7 @@ namespace Arcade
 			AddItem(new GamepadBindingItem(OptionItem.BtnShoot, "Shoot", BindShoot));
 			AddItem(new MenuItem(OptionItem.None));
 			AddItem(new MenuItem(OptionItem.Back, "Back", menuScreen.ShowControls));
-			OpenMenu(MenuPage2.Controls);
+			OpenMenu(MenuPageId.Controls);
 		}
 
 		private void OnMoveChanged()
@@ -393,7 +393,7 @@ namespace Arcade
 			AddItem(new KeyBindingItem(OptionItem.KeyShoot, "Shoot", BindShoot));
 			AddItem(new MenuItem(OptionItem.None));
 			AddItem(new MenuItem(OptionItem.Back, "Back", menuScreen.ShowControls));
-			OpenMenu(MenuPage2.Controls);
+			OpenMenu(MenuPageId.Controls);
 		}
 
 		private void BindUp()
@@ -622,7 +622,7 @@ namespace Arcade
 		private void OpenControls()
 		{
 			OptionsManager.Save();
-			menu.SetCurrentPage(MenuPage2.Controls, "CONTROLS", false);
+			menu.SetCurrentPage(MenuPageId.Controls, "CONTROLS", false);
 		}
 
 		private void GoBack()

@@ -2,7 +2,7 @@ namespace Arcade {
     /// <summary>
     /// Ids of the option pages held by the menu screen.
     /// </summary>
-    public enum MenuPage2 {
+    public enum MenuPageId {
         Options,
         Controls,
         Keyboard,

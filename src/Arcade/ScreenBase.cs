@@ -5,7 +5,7 @@ namespace Arcade {
     /// <summary>
     /// Base screen that is itself the render target its Draw fills, full window size.
     /// </summary>
-    abstract class GameScreen2 : RenderTarget2D {
+    abstract class ScreenBase : RenderTarget2D {
         private bool runContent;
         protected MainGame engine;
         protected SpriteBatch spriteBatch;
@@ -20,7 +20,7 @@ namespace Arcade {
             }
         }
 
-        public GameScreen2(MainGame engine) : base(engine.GraphicsDevice, WindowHost.Width, WindowHost.Height) {
+        public ScreenBase(MainGame engine) : base(engine.GraphicsDevice, WindowHost.Width, WindowHost.Height) {
             this.engine = engine;
             Name = "screen";
         }
