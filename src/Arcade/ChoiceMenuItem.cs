@@ -21,21 +21,21 @@ namespace Arcade
             return items[itemNum];
         }
         
-        public ChoiceMenuItem(OptionItem ai, string @as, string[] by, Action @do = null): base(ai, @as, @do)
+        public ChoiceMenuItem(OptionItem id, string text, string[] choices, Action onPress = null): base(id, text, onPress)
         {
-            items = by;
+            items = choices;
         }
 
         /// <summary>
         /// If no entry matches, the current index stays as it is.
         /// </summary>
-        public void SelectItem(string ai)
+        public void SelectItem(string item)
         {
-            for(int @as=0; @as < items.Length; @as++)
+            for(int i=0; i < items.Length; i++)
             {
-                if(items[@as] == ai)
+                if(items[i] == item)
                 {
-                    itemNum = @as;
+                    itemNum = i;
                     return;
                 }
             }
@@ -68,11 +68,11 @@ namespace Arcade
             PreviousItem();
         }
 
-        public override bool DrawValue(ref string ai, int @as, bool by, Microsoft.Xna.Framework.Graphics.SpriteBatch @do)
+        public override bool DrawValue(ref string text, int y, bool selected, Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch)
         {
             // An empty label puts the value at the row start; otherwise it goes 110 pixels right
             // with a leading space.
-            TextRenderer.DrawMarkupText(@do, TextStyle.TextRole.Menu, (ai==""?"":" ")+items[itemNum], new Vector2(MenuScreen.StartPosition.X+(ai == "" ? 0 : 110), @as));
+            TextRenderer.DrawMarkupText(spriteBatch, TextStyle.TextRole.Menu, (text==""?"":" ")+items[itemNum], new Vector2(MenuScreen.StartPosition.X+(text == "" ? 0 : 110), y));
             return true;
         }
     }

@@ -15,29 +15,29 @@ namespace Arcade
         /// </summary>
         public bool ConsumeClosed()
         {
-            bool ai = _closed;
+            bool closed = _closed;
             _closed = false;
-            return ai;
+            return closed;
         }
 
-        protected void SetClosed(bool ai)
+        protected void SetClosed(bool closed)
         {
-            _closed = ai;
+            _closed = closed;
         }
 
         private string[] message;
         private Timer showContinue;
         private Timer selectContinue;
 
-        public ContinueDialog(string ai, string @as):base(ai)
+        public ContinueDialog(string title, string text):base(title)
         {
-            message = @as.Split('\n');
+            message = text.Split('\n');
             // Centred at RenderPos plus 208 on both axes, with 3 more pixels down.
             center = GameScreen.RenderPos+(new Vector2(208))+new Vector2(0, 3);
-            width = TextRenderer.MeasureText(TextStyle.TextRole.Menu, @as)+20+60;
+            width = TextRenderer.MeasureText(TextStyle.TextRole.Menu, text)+20+60;
             // Height is the title font, one Menu line per newline plus one, and fixed padding. For
             // example, 2 newlines give 3 lines.
-            height = TextRenderer.GetFontHeight(TextStyle.TextRole.MenuBig)+20+TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)*(@as.Length-@as.Replace("\n", "").Length+1)+60+45;
+            height = TextRenderer.GetFontHeight(TextStyle.TextRole.MenuBig)+20+TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)*(text.Length-text.Replace("\n", "").Length+1)+60+45;
             // Even sizes keep the halves used for positioning as whole numbers.
             if (width % 2 != 0)
                 width++;
@@ -73,14 +73,14 @@ namespace Arcade
             }
         }
 
-        public override void Draw(SpriteBatch ai)
+        public override void Draw(SpriteBatch spriteBatch)
         {
-            base.Draw(ai);
+            base.Draw(spriteBatch);
             TextRenderer.SetSpacing(TextStyle.TextRole.Menu, 0);
-            for (int @as = 0; @as < message.Length; @as++)
-                TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, message[@as], center - new Vector2((width / 2-30), 7 - @as * (TextRenderer.GetFontHeight(TextStyle.TextRole.Menu) + 7) + height / 2 - 30 - TextRenderer.GetFontHeight(TextStyle.TextRole.MenuBig)-20));
+            for (int line = 0; line < message.Length; line++)
+                TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, message[line], center - new Vector2((width / 2-30), 7 - line * (TextRenderer.GetFontHeight(TextStyle.TextRole.Menu) + 7) + height / 2 - 30 - TextRenderer.GetFontHeight(TextStyle.TextRole.MenuBig)-20));
             if (!showContinue.IsRunning())
-                TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, "Press SELECT to continue... ", center - new Vector2(0, -height / 2 + 50), TextAlignment.TopCenter, selectContinue.IsRunning() ? Palette.Black : Palette.White);
+                TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, "Press SELECT to continue... ", center - new Vector2(0, -height / 2 + 50), TextAlignment.TopCenter, selectContinue.IsRunning() ? Palette.Black : Palette.White);
         }
     }
 }

@@ -7,13 +7,13 @@ namespace Arcade
     {
         private GamepadButton currentGamepadButton;
         
-        public GamepadBindingItem(OptionItem ai, string @as, Action by):base(ai, @as, by)
+        public GamepadBindingItem(OptionItem id, string text, Action onPress):base(id, text, onPress)
         {
         }
 
-        public void SetGamepadButton(GamepadButton ai)
+        public void SetGamepadButton(GamepadButton button)
         {
-            currentGamepadButton = ai;
+            currentGamepadButton = button;
         }
 
         protected override bool TryCapture()
@@ -46,14 +46,14 @@ namespace Arcade
             OptionsManager.gamepad[InputManager.ActionFromKey(Parent())] = currentGamepadButton;
         }
 
-        protected override string GetLabel(Microsoft.Xna.Framework.Graphics.SpriteBatch ai, int @as)
+        protected override string GetLabel(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, int y)
         {
-            string by;
+            string label;
             if (!reading)
-                by = TextRenderer.buttonChar + currentGamepadButton.ToString();
+                label = TextRenderer.buttonChar + currentGamepadButton.ToString();
             else
-                by = "...";
-            return " " + by;
+                label = "...";
+            return " " + label;
         }
     }
 }

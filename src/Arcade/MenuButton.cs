@@ -31,14 +31,14 @@ namespace Arcade
             return state != ButtonState.Inactive;
         }
 
-        public MenuButton(string ai, Action @as)
+        public MenuButton(string text, Action onPress)
         {
-            this.onPress = @as;
-            this.text = ai;
-            string by = "Textures/Menu/Button/";
-            bgInactive = ContentLoader.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(by + "Inactive", false);
-            bgActive = ContentLoader.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(by + "Active", false);
-            bgPress = ContentLoader.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(by + "Press", false);
+            this.onPress = onPress;
+            this.text = text;
+            string folder = "Textures/Menu/Button/";
+            bgInactive = ContentLoader.Load<Texture2D>(folder + "Inactive", false);
+            bgActive = ContentLoader.Load<Texture2D>(folder + "Active", false);
+            bgPress = ContentLoader.Load<Texture2D>(folder + "Press", false);
         }
 
         public void Activate()
@@ -82,31 +82,31 @@ namespace Arcade
             animate = !animate;
         }
         
-        public void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch ai, int @as)
+        public void Draw(SpriteBatch spriteBatch, int index)
         {
             // Buttons are stacked downward from StartPosition, one Size.Y (40) apart per index.
-            Vector2 by = StartPosition + new Vector2(0, @as * Size.Y);
-            Color @do = Color.Black;
+            Vector2 position = StartPosition + new Vector2(0, index * Size.Y);
+            Color color = Color.Black;
             switch (state)
             {
                 case ButtonState.Inactive:
-                    SpriteExtensions.DrawTexture(ai, bgInactive, by);
-                    @do = Palette.ButtonInactive;
+                    SpriteExtensions.DrawTexture(spriteBatch, bgInactive, position);
+                    color = Palette.ButtonInactive;
                     break;
                 case ButtonState.Active:
-                    SpriteExtensions.DrawTexture(ai, bgActive, by);
-                    @do = Palette.ButtonActive;
+                    SpriteExtensions.DrawTexture(spriteBatch, bgActive, position);
+                    color = Palette.ButtonActive;
                     break;
                 case ButtonState.Press:
-                    SpriteExtensions.DrawTexture(ai, bgPress, by);
-                    @do = Palette.ButtonPress;
+                    SpriteExtensions.DrawTexture(spriteBatch, bgPress, position);
+                    color = Palette.ButtonPress;
                     break;
             }
             // Turns the 0 to 11 counter into a triangle wave: 0..6 rise, then 7..11 fall as 5..1.
             TextRenderer.SetSpacing(TextStyle.TextRole.Menu, spacing < maxSpace + 1 ? spacing : maxSpace - (spacing - maxSpace));
             // The same text is drawn twice, one pixel apart vertically, which thickens the glyphs.
-            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, text, by + new Vector2(bgInactive.Width / 2, 8), TextAlignment.TopCenter, @do);
-            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, text, by + new Vector2(bgInactive.Width / 2, 9), TextAlignment.TopCenter, @do);
+            TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, text, position + new Vector2(bgInactive.Width / 2, 8), TextAlignment.TopCenter, color);
+            TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, text, position + new Vector2(bgInactive.Width / 2, 9), TextAlignment.TopCenter, color);
         }
     }
 }

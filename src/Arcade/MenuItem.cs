@@ -24,22 +24,22 @@ namespace Arcade
             return element;
         }
 
-        private void SetParent(OptionItem ai)
+        private void SetParent(OptionItem id)
         {
-            element = ai;
+            element = id;
         }
         
-        public MenuItem(OptionItem ai, string @as, Action by = null)
+        public MenuItem(OptionItem id, string text, Action onPress = null)
         {
-            SetParent(ai);
-            text = @as;
-            onPress = by;
+            SetParent(id);
+            this.text = text;
+            this.onPress = onPress;
         }
 
         /// <summary>
         /// Spacer row: no text and no action.
         /// </summary>
-        public MenuItem(OptionItem ai) : this(ai, "")
+        public MenuItem(OptionItem id) : this(id, "")
         {
         }
 
@@ -58,20 +58,20 @@ namespace Arcade
 
         /// <summary>
         /// The base row shows no value. Subclasses draw their value and may read the label through
-        /// ai.
+        /// text.
         /// </summary>
-        public virtual bool DrawValue(ref string ai, int @as, bool by, SpriteBatch @do)
+        public virtual bool DrawValue(ref string text, int y, bool selected, SpriteBatch spriteBatch)
         {
             return false;
         }
 
-        public void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch ai, int @as, bool by)
+        public void Draw(SpriteBatch spriteBatch, int y, bool selected)
         {
-            string @do = text;
-            DrawValue(ref @do, @as, by, ai);
+            string label = text;
+            DrawValue(ref label, y, selected, spriteBatch);
             if (!HasAction())
-                TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, @do, new Vector2(MenuScreen.StartPosition.X, @as), TextAlignment.TopLeft, Palette.Pink);
-            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, @do, new Vector2(MenuScreen.StartPosition.X, @as), TextAlignment.TopLeft, Palette.GetToggleColor(by));
+                TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, label, new Vector2(MenuScreen.StartPosition.X, y), TextAlignment.TopLeft, Palette.Pink);
+            TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, label, new Vector2(MenuScreen.StartPosition.X, y), TextAlignment.TopLeft, Palette.GetToggleColor(selected));
         }
     }
 }

@@ -15,21 +15,21 @@ namespace Arcade
         private bool _closed;
         public bool IsDone()
         {
-            bool ai = _closed;
+            bool closed = _closed;
             _closed = false;
-            return ai;
+            return closed;
         }
 
-        private void SetClosed(bool ai)
+        private void SetClosed(bool closed)
         {
-            _closed = ai;
+            _closed = closed;
         }
 
-        public MessagePopup(OptionItem ai, string @as, int by = 1)
+        public MessagePopup(OptionItem id, string text, int lines = 1)
         {
-            message = @as;
-            name = ai;
-            numberOfLines = by;
+            message = text;
+            name = id;
+            numberOfLines = lines;
             frame = new Rectangle();
         }
 
@@ -41,18 +41,18 @@ namespace Arcade
                 SetClosed(true);
         }
 
-        public void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch ai)
+        public void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch)
         {
-            ShapeDrawing.FillRectangle(ai, new Rectangle(0, 0, WindowHost.Width, WindowHost.Height), new Color(Color.Black,0.4f));
-            int @as = 160;
+            ShapeDrawing.FillRectangle(spriteBatch, new Rectangle(0, 0, WindowHost.Width, WindowHost.Height), new Color(Color.Black,0.4f));
+            int margin = 160;
             // The frame is 160 pixels in from each side, and its height is 5 plus the line count
             // times the Menu font height.
-            frame = new Rectangle(@as, WindowHost.Middle, WindowHost.Width - @as * 2, TextRenderer.GetFontHeight(TextStyle.TextRole.Menu) * (5+numberOfLines));
+            frame = new Rectangle(margin, WindowHost.Middle, WindowHost.Width - margin * 2, TextRenderer.GetFontHeight(TextStyle.TextRole.Menu) * (5+numberOfLines));
             frame.Y -= frame.Height / 2;
-            ShapeDrawing.FillRectangle(ai, frame, Palette.Purple);
-            ShapeDrawing.DrawRectangleOutline(ai, frame, Palette.Pink, 7);
-            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, message, new Vector2(WindowHost.Center, WindowHost.Middle - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), numberOfLines==1?TextAlignment.MiddleCenter:TextAlignment.TopCenter, Palette.White, null, null, null, null, frame.Width - 40);
-            TextRenderer.DrawWrappedText(ai, TextStyle.TextRole.Menu, "OK", new Vector2(WindowHost.Center, frame.Bottom - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), TextAlignment.BottomCenter);
+            ShapeDrawing.FillRectangle(spriteBatch, frame, Palette.Purple);
+            ShapeDrawing.DrawRectangleOutline(spriteBatch, frame, Palette.Pink, 7);
+            TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, message, new Vector2(WindowHost.Center, WindowHost.Middle - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), numberOfLines==1?TextAlignment.MiddleCenter:TextAlignment.TopCenter, Palette.White, null, null, null, null, frame.Width - 40);
+            TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, "OK", new Vector2(WindowHost.Center, frame.Bottom - TextRenderer.GetFontHeight(TextStyle.TextRole.Menu)), TextAlignment.BottomCenter);
         }
     }
 }

@@ -12,15 +12,15 @@ namespace Arcade
         /// <summary>
         /// Arguments are level, score, multiplier and lives; bonus always starts at 11920.
         /// </summary>
-        public PlayerState(int ai, int @as, int by, int @do, bool @if = true)
+        public PlayerState(int level, int score, int multiplier, int life, bool nextGirlIsLeft = true)
         {
-            level = ai;
-            score = @as;
-            multiplier = by;
-            life = @do;
+            this.level = level;
+            this.score = score;
+            this.multiplier = multiplier;
+            this.life = life;
             this.bonus = 11920;
 
-            this.nextGirlIsLeft = @if;
+            this.nextGirlIsLeft = nextGirlIsLeft;
         }
     }
 }

@@ -11,9 +11,9 @@ namespace Arcade
         private SpriteSheet background;
         private Texture2D icon;
 
-        public PowerUp(int ai, int @as, string by):base(0,0)
+        public PowerUp(int x, int y, string iconName):base(0,0)
         {
-            position = new Vector2(ai, @as);
+            position = new Vector2(x, y);
 
             background = new SpriteSheet("Textures/PowerUps/Background", 4, 4, 0.75f); 
             // The texture must be set before ComputeOrigin and the hitbox, because both read its
@@ -21,10 +21,10 @@ namespace Arcade
             texture = background.GetCurrentTexture();
             ComputeOrigin();
             hitbox = new Rectangle(0, 0, texture.Width, texture.Height);
-            icon = ContentLoader.Load<Texture2D>("Textures/PowerUps/" + by);
+            icon = ContentLoader.Load<Texture2D>("Textures/PowerUps/" + iconName);
         }
 
-        public override void Update(GameScreen ai)
+        public override void Update(GameScreen screen)
         {
             // Falls 1.6 units per frame and is removed once Y passes 416.
             position.Y += 1.6f;
@@ -35,12 +35,12 @@ namespace Arcade
                 SetRemoved(true);
         }
 
-        public override void Draw(SpriteBatch ai)
+        public override void Draw(SpriteBatch batch)
         {
-            base.Draw(ai);
+            base.Draw(batch);
             // The icon is drawn after the base sprite so it sits on top, offset by the render
             // origin.
-            SpriteExtensions.DrawTexture(ai, icon, position+GameScreen.RenderPos);
+            SpriteExtensions.DrawTexture(batch, icon, position+GameScreen.RenderPos);
             
         }
     }

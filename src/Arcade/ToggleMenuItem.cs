@@ -15,19 +15,19 @@ namespace Arcade
             return isOn;
         }
 
-        private void SetOn(bool ai)
+        private void SetOn(bool on)
         {
-            isOn = ai;
+            isOn = on;
         }
 
-        public ToggleMenuItem(OptionItem ai, string @as, Action by = null, bool @do = false) : base(ai, @as, by)
+        public ToggleMenuItem(OptionItem id, string text, Action onPress = null, bool on = false) : base(id, text, onPress)
         {
-            SetOn(@do);
+            SetOn(on);
         }
 
-        public void SetValue(bool ai)
+        public void SetValue(bool on)
         {
-            SetOn(ai);
+            SetOn(on);
         }
 
         public void Toggle()
@@ -35,10 +35,10 @@ namespace Arcade
             SetOn(!IsOn());
         }
 
-        public override bool DrawValue(ref string ai, int @as, bool by, Microsoft.Xna.Framework.Graphics.SpriteBatch @do)
+        public override bool DrawValue(ref string text, int y, bool selected, Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch)
         {
             // The value is drawn 110 pixels right of the label.
-            TextRenderer.DrawWrappedText(@do, TextStyle.TextRole.Menu, IsOn() ? "[YES]" : "[NO]", new Vector2(MenuScreen.StartPosition.X + 110, @as), TextAlignment.TopLeft, Palette.GetToggleColor(by));
+            TextRenderer.DrawWrappedText(spriteBatch, TextStyle.TextRole.Menu, IsOn() ? "[YES]" : "[NO]", new Vector2(MenuScreen.StartPosition.X + 110, y), TextAlignment.TopLeft, Palette.GetToggleColor(selected));
             return true;
         }
 

@@ -8,7 +8,7 @@ namespace Enemies
         /// <summary>
         /// Five-colour palette handed to SprayBase; the order of the entries is kept as given.
         /// </summary>
-        public Bush(Vector2 ai):base(ai, new List<Color>(){new Color(192, 210, 129),new Color(172, 179, 98),new Color(117, 143, 60),new Color(73, 98, 20),new Color(58, 79, 0)})
+        public Bush(Vector2 start):base(start, new List<Color>(){new Color(192, 210, 129),new Color(172, 179, 98),new Color(117, 143, 60),new Color(73, 98, 20),new Color(58, 79, 0)})
         {
         }
     }

@@ -5,18 +5,18 @@ namespace Enemies
 {
     class CookiePowerUp:PowerUp
     {
-        public CookiePowerUp(int ai, int @as):base(ai, @as, "Cookies")
+        public CookiePowerUp(int x, int y):base(x, y, "Cookies")
         {
         }
 
         /// <summary>
         /// Adds a flat 500 points on a hit, then removes itself so the award happens only once.
         /// </summary>
-        public override bool CheckCollision(GameScreen ai, Rectangle @as)
+        public override bool CheckCollision(GameScreen screen, Rectangle other)
         {
-            if (base.CheckCollision(ai, @as))
+            if (base.CheckCollision(screen, other))
             {
-                ai.AddScore(500);
+                screen.AddScore(500);
                 SetRemoved(true);
                 return true;
             }

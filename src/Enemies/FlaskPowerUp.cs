@@ -5,7 +5,7 @@ namespace Enemies
 {
     class FlaskPowerUp:PowerUp
     {
-        public FlaskPowerUp(int ai, int @as):base(ai, @as, "Flask")
+        public FlaskPowerUp(int x, int y):base(x, y, "Flask")
         {
             
         }
@@ -13,9 +13,9 @@ namespace Enemies
         /// <summary>
         /// On a hit it only removes itself; this override adds nothing to the game state.
         /// </summary>
-        public override bool CheckCollision(GameScreen ai, Rectangle @as)
+        public override bool CheckCollision(GameScreen screen, Rectangle other)
         {
-            if (base.CheckCollision(ai, @as))
+            if (base.CheckCollision(screen, other))
             {
                 SetRemoved(true);
                 return true;

@@ -5,7 +5,7 @@ namespace Enemies
 {
     class LightningPowerUp:PowerUp
     {
-        public LightningPowerUp(int ai, int @as):base(ai, @as, "Lightning")
+        public LightningPowerUp(int x, int y):base(x, y, "Lightning")
         {
             
         }
@@ -13,11 +13,11 @@ namespace Enemies
         /// <summary>
         /// On a hit it calls UpdateAll on the screen before removing itself.
         /// </summary>
-        public override bool CheckCollision(GameScreen ai, Rectangle @as)
+        public override bool CheckCollision(GameScreen screen, Rectangle other)
         {
-            if (base.CheckCollision(ai, @as))
+            if (base.CheckCollision(screen, other))
             {
-                ai.UpdateAll();
+                screen.UpdateAll();
                 SetRemoved(true);
                 return true;
             }

@@ -5,7 +5,7 @@ namespace Enemies
 {
     class MultiplierPowerUp:PowerUp
     {
-        public MultiplierPowerUp(int ai, int @as):base(ai, @as, "Multiplier")
+        public MultiplierPowerUp(int x, int y):base(x, y, "Multiplier")
         {
         }
 
@@ -13,11 +13,11 @@ namespace Enemies
         /// On a hit it raises the multiplier once, then removes itself so later frames cannot
         /// repeat it.
         /// </summary>
-        public override bool CheckCollision(GameScreen ai, Rectangle @as)
+        public override bool CheckCollision(GameScreen screen, Rectangle other)
         {
-            if (base.CheckCollision(ai, @as))
+            if (base.CheckCollision(screen, other))
             {
-                ai.IncreaseMultiplier();
+                screen.IncreaseMultiplier();
                 SetRemoved(true);
                 return true;
             }

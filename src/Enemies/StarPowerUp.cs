@@ -5,18 +5,18 @@ namespace Enemies
 {
     class StarPowerUp:PowerUp
     {
-        public StarPowerUp(int ai, int @as):base(ai, @as, "Star")
+        public StarPowerUp(int x, int y):base(x, y, "Star")
         {
         }
 
         /// <summary>
         /// On a hit it calls AddGirl, then removes itself so it only adds once.
         /// </summary>
-        public override bool CheckCollision(GameScreen ai, Rectangle @as)
+        public override bool CheckCollision(GameScreen screen, Rectangle other)
         {
-            if (base.CheckCollision(ai, @as))
+            if (base.CheckCollision(screen, other))
             {
-                ai.AddGirl();
+                screen.AddGirl();
                 SetRemoved(true);
                 return true;
             }
