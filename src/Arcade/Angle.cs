@@ -11,7 +11,6 @@ namespace Arcade
 	{
 		private int value;
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public float ToRadians()
 		{
 			return MathHelper.ToRadians(value);
@@ -29,7 +28,6 @@ namespace Arcade
 			return (float)Math.Atan2(0f - vector.X, vector.Y);
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public Vector2 ToVector()
 		{
 			// ToVector uses (sin, -cos), so 0 degrees points to negative Y and 90 degrees to

@@ -17,7 +17,6 @@ namespace Arcade
 		/// <summary>
 		/// Reading clears the closed flag, so each close is reported only once.
 		/// </summary>
-		[System.Runtime.CompilerServices.SpecialName]
 		public bool IsDone()
 		{
 			bool closed = _closed;
@@ -25,7 +24,6 @@ namespace Arcade
 			return closed;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		private void SetClosed(bool closed)
 		{
 			_closed = closed;

@@ -58,7 +58,7 @@ namespace Arcade {
             ComputeOrigin();
             // At most 2.5 shots per second, e.g. 24 ticks at 60 FPS.
             timerShoot = new Timer(Program.FPS / 2.5f, null);
-            timerInvincible = new Timer(3 * Program.FPS, new Action(EndInvincibility));
+            timerInvincible = new Timer(3 * Program.FPS, EndInvincibility);
             blink = true;
             ResetState();
         }

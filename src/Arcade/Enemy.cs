@@ -147,7 +147,7 @@ namespace Arcade {
                 // come on screen, e.g. y = -64 gives TicksPerTile(3) = 96 / 3.2 = 30 ticks.
                 enemy.position.Y -= 64f;
                 target = (int)enemy.position.X / 32;
-                timerTurn = new Timer(TicksPerTile(1 + (int)(-enemy.position.Y) / 32), new Action(ShiftTarget));
+                timerTurn = new Timer(TicksPerTile(1 + (int)(-enemy.position.Y) / 32), ShiftTarget);
             }
 
             private void ShiftTarget()

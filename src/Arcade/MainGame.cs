@@ -179,7 +179,7 @@ namespace Arcade
             // Centres the scaled picture on the system resolution; e.g. a 1920-wide display with a
             // picture of 1280 pixels gives x = 960 - 640 = 320. Windowed mode draws at the origin
             // instead.
-            Vector2 pos = new Vector2(WindowHost.SystemResolution.Width / 2 - OptionsManager.ToPixels((decimal)WindowHost.Width) / 2, WindowHost.SystemResolution.Height / 2 - OptionsManager.ToPixels((decimal)WindowHost.Height) / 2);
+            Vector2 pos = new Vector2(WindowHost.SystemResolution.Width / 2 - OptionsManager.ToPixels(WindowHost.Width) / 2, WindowHost.SystemResolution.Height / 2 - OptionsManager.ToPixels(WindowHost.Height) / 2);
             if (!OptionsManager.IsFullscreen)
                 pos = Vector2.Zero;
 

@@ -19,25 +19,21 @@ namespace Arcade
 
 		private int selectedIndex;
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public MenuPageId GetMenuId()
 		{
 			return menuId;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		private void SetMenuId(MenuPageId id)
 		{
 			menuId = id;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public int GetSelectedIndex()
 		{
 			return selectedIndex;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		private void SetSelectedIndex(int index)
 		{
 			selectedIndex = index;
@@ -46,13 +42,11 @@ namespace Arcade
 		/// <summary>
 		/// True when nothing is selected, despite the name.
 		/// </summary>
-		[System.Runtime.CompilerServices.SpecialName]
 		public bool HasSelection()
 		{
 			return GetSelectedIndex() == -1;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public int GetItemCount()
 		{
 			return items.Count;
@@ -136,8 +130,7 @@ namespace Arcade
 		{
 			if (GetSelectedIndex() < items.Count - 1)
 			{
-				int index = GetSelectedIndex();
-				SetSelectedIndex(index + 1);
+				SetSelectedIndex(GetSelectedIndex() + 1);
 			}
 			else
 			{
@@ -155,8 +148,7 @@ namespace Arcade
 		{
 			if (GetSelectedIndex() > 0)
 			{
-				int index = GetSelectedIndex();
-				SetSelectedIndex(index - 1);
+				SetSelectedIndex(GetSelectedIndex() - 1);
 			}
 			else
 			{
@@ -464,8 +456,7 @@ namespace Arcade
 
 		public void Update()
 		{
-			MenuButton[] array = buttons;
-			foreach (MenuButton button in array)
+			foreach (MenuButton button in buttons)
 			{
 				button.Animate();
 			}
@@ -510,8 +501,7 @@ namespace Arcade
 					{
 						if (buttons[i].IsHighlighted())
 						{
-							MenuButton[] array2 = buttons;
-							foreach (MenuButton other in array2)
+							foreach (MenuButton other in buttons)
 							{
 								other.SetInactive();
 							}
@@ -527,8 +517,7 @@ namespace Arcade
 					{
 						if (buttons[i].IsHighlighted())
 						{
-							MenuButton[] array2 = buttons;
-							foreach (MenuButton other in array2)
+							foreach (MenuButton other in buttons)
 							{
 								other.SetInactive();
 							}

@@ -37,7 +37,7 @@ namespace Arcade {
         /// </summary>
         public SceneObject(int x, int y)
         {
-            position = Vector2.Round(new Vector2((float)(x * 32), (float)(y * 32)));
+            position = Vector2.Round(new Vector2(x * 32, y * 32));
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Arcade {
         /// </summary>
         protected virtual void ComputeOrigin()
         {
-            SetOrigin(Vector2.Round(new Vector2((float)texture.Width, (float)texture.Height) / 2f));
+            SetOrigin(Vector2.Round(new Vector2(texture.Width, texture.Height) / 2f));
         }
 
         protected void LoadTexture(string name)

@@ -14,7 +14,7 @@ namespace Arcade {
 
         public ScrollingTile(int column, Texture2D tileTexture)
         {
-            position = new Vector2((float)(column * 32), 0f);
+            position = new Vector2(column * 32, 0f);
             texture = tileTexture;
         }
 
@@ -31,7 +31,7 @@ namespace Arcade {
         {
             // Bottom-aligns the texture to the row's cell; row 0 is the bottom row at y = 384 and
             // each higher row sits 32 pixels up.
-            SpriteExtensions.DrawTexture(batch, texture, GameScreen.RenderPos + position + new Vector2((float)(-texture.Width + 32), (float)(-texture.Height + 32 + (384 - row * 32))), SpriteEffects.None, null, null, 1f, 0f);
+            SpriteExtensions.DrawTexture(batch, texture, GameScreen.RenderPos + position + new Vector2(-texture.Width + 32, -texture.Height + 32 + (384 - row * 32)), SpriteEffects.None, null, null, 1f, 0f);
         }
     }
 }

@@ -17,13 +17,11 @@ namespace Arcade
 
 		private bool _closed;
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public Percentage GetValue()
 		{
 			return value;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		private void SetPercentage(Percentage percentage)
 		{
 			value = percentage;
@@ -32,7 +30,6 @@ namespace Arcade
 		/// <summary>
 		/// Reading clears the closed flag, so each close is reported only once.
 		/// </summary>
-		[System.Runtime.CompilerServices.SpecialName]
 		public bool IsDone()
 		{
 			bool closed = _closed;
@@ -40,7 +37,6 @@ namespace Arcade
 			return closed;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		private void SetClosed(bool closed)
 		{
 			_closed = closed;

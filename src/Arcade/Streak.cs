@@ -57,7 +57,7 @@ namespace Arcade {
 
             public override void Apply(Streak streak)
             {
-                streak.position += direction.ToVector() * (float)speed;
+                streak.position += direction.ToVector() * speed;
             }
         }
 
@@ -73,8 +73,8 @@ namespace Arcade {
 
             public override void Apply(Streak streak)
             {
-                streak.position.X += (float)spreadAmount;
-                streak.position.Y += (float)speed;
+                streak.position.X += spreadAmount;
+                streak.position.Y += speed;
             }
         }
 

@@ -126,7 +126,7 @@ namespace Arcade
         /// </summary>
         private static void Align(ref Vector2 position, Vector2 size, TextAlignment alignment, int shadow)
         {
-            size.X += (float)shadow;
+            size.X += shadow;
             size.Y += shadow;
             Vector2 offset = Vector2.Zero;
             switch (alignment)
@@ -165,7 +165,7 @@ namespace Arcade
         {
             for (int step = 0; step < shadow; step++)
             {
-                spriteBatch.DrawString(TextRenderer.font[role].Font, text, position + new Vector2((float)(step + 1), (float)(step + 1)), shadowColor);
+                spriteBatch.DrawString(TextRenderer.font[role].Font, text, position + new Vector2(step + 1, step + 1), shadowColor);
             }
             if (border)
             {
@@ -204,10 +204,10 @@ namespace Arcade
                     string[] lines = content.Split(new char[] {'\n'});
                     foreach (string line in lines)
                     {
-                        TextRenderer.DrawStyledString(spriteBatch, role, line, position - new Vector2((float)TextRenderer.font[role].Font.MeasureString(line).X, 0f), color.Value, shadow.Value, shadowColor.Value, border.Value, borderColor.Value);
+                        TextRenderer.DrawStyledString(spriteBatch, role, line, position - new Vector2(TextRenderer.font[role].Font.MeasureString(line).X, 0f), color.Value, shadow.Value, shadowColor.Value, border.Value, borderColor.Value);
                         // Line advance is the block height divided by the line count, so all lines
                         // get equal spacing.
-                        position.Y += size.Y / (float)lines.Length;
+                        position.Y += size.Y / lines.Length;
                     }
                     return;
                 }
@@ -301,7 +301,7 @@ namespace Arcade
                 int lastKey = keyIndex + pieces.Length - 1;
                 foreach (string piece in pieces)
                 {
-                    TextRenderer.DrawStyledString(spriteBatch, role, piece, position + new Vector2((float)offset, 0f), color.Value, shadow.Value, shadowColor.Value, border.Value, borderColor.Value);
+                    TextRenderer.DrawStyledString(spriteBatch, role, piece, position + new Vector2(offset, 0f), color.Value, shadow.Value, shadowColor.Value, border.Value, borderColor.Value);
                     offset += (int)TextRenderer.font[role].Font.MeasureString(piece).X;
                     if (keyIndex < lastKey)
                     {
@@ -356,7 +356,7 @@ namespace Arcade
 
             public override void Draw(SpriteBatch spriteBatch, Vector2 position, ref int offset)
             {
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.GetButtonIcon(this.name), new Vector2?(position + new Vector2((float)offset, 0f)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.GetButtonIcon(this.name), position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
                 offset = offset + this.Width;
             }
         }
@@ -371,7 +371,7 @@ namespace Arcade
 
             public override void Draw(SpriteBatch spriteBatch, Vector2 position, ref int offset)
             {
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.GetIcon(InputManager.Mouse.ParseButton(this.name)), new Vector2?(position + new Vector2((float)offset, 0f)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.GetIcon(InputManager.Mouse.ParseButton(this.name)), position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
                 offset = offset + this.Width;
             }
         }
@@ -392,15 +392,15 @@ namespace Arcade
                 this.name = keyName;
                 this.fontName = role;
                 this.Width = (int)TextRenderer.font[role].Font.MeasureString(keyName).X;
-                this.scale = (float)this.Width / (float)InputManager.Touch.IconSize;
+                this.scale = (float)this.Width / InputManager.Touch.IconSize;
                 this.stringOffset = 0;
                 if (this.scale < 0.5f)
                 {
                     this.stringOffset = this.Width % 2 != 0 ? 1 : 0;
-                    this.scale = 0.5f + (float)this.stringOffset / (float)InputManager.Touch.IconSize;
-                    this.stringOffset += (int)(((float)InputManager.Touch.IconSize / 2f - (float)this.Width) / 2f);
+                    this.scale = 0.5f + (float)this.stringOffset / InputManager.Touch.IconSize;
+                    this.stringOffset += (int)((InputManager.Touch.IconSize / 2f - this.Width) / 2f);
                 }
-                this.Width = (int)Math.Round((double)((float)InputManager.Touch.IconSize * (this.scale + 1f)));
+                this.Width = (int)Math.Round(InputManager.Touch.IconSize * (this.scale + 1f));
             }
 
             public override void Draw(SpriteBatch spriteBatch, Vector2 position, ref int offset)
@@ -408,12 +408,12 @@ namespace Arcade
                 // The fixed 16-pixel pull-back and the half-icon offset of the background must
                 // stay matched with the widths counted in the constructor.
                 position.X -= 16f;
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.BackgroundIcon, new Vector2?(position + new Vector2((float)(offset - InputManager.Touch.IconSize / 2), 0f)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.BackgroundIcon, position + new Vector2(offset - InputManager.Touch.IconSize / 2, 0f), SpriteEffects.None, null, null, 1f, 0f);
                 offset = offset + InputManager.Touch.IconSize / 2;
-                spriteBatch.Draw(InputManager.Touch.FrameIcon, position + new Vector2((float)offset, 0f), null, Color.White, 0f, Vector2.Zero, new Vector2(this.scale, 1f), SpriteEffects.None, 0f);
-                spriteBatch.DrawString(TextRenderer.font[this.fontName].Font, this.name, position + new Vector2((float)(offset + this.stringOffset), 2f), Color.Black, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
-                offset = offset + (int)Math.Round((double)(this.scale * (float)InputManager.Touch.IconSize));
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.SeparatorIcon, new Vector2?(position + new Vector2((float)offset, 0f)), SpriteEffects.None, null, null, 1f, 0f);
+                spriteBatch.Draw(InputManager.Touch.FrameIcon, position + new Vector2(offset, 0f), null, Color.White, 0f, Vector2.Zero, new Vector2(this.scale, 1f), SpriteEffects.None, 0f);
+                spriteBatch.DrawString(TextRenderer.font[this.fontName].Font, this.name, position + new Vector2(offset + this.stringOffset, 2f), Color.Black, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
+                offset = offset + (int)Math.Round(this.scale * InputManager.Touch.IconSize);
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.SeparatorIcon, position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
                 offset = offset + InputManager.Touch.IconSize / 2;
             }
         }

@@ -86,7 +86,7 @@ namespace Arcade
 
         public static void DrawLine(this SpriteBatch spriteBatch, Vector2 point1, Vector2 point2, Color color, int width = 1)
         {
-            spriteBatch.DrawLineAngle(point1, Vector2.Distance(point1, point2), (float)System.Math.Atan2((double)(point2.Y - point1.Y), (double)(point2.X - point1.X)), color, width);
+            spriteBatch.DrawLineAngle(point1, Vector2.Distance(point1, point2), (float)Math.Atan2(point2.Y - point1.Y, point2.X - point1.X), color, width);
 
         }
 
@@ -142,7 +142,7 @@ namespace Arcade
             {
                 points.Add(new Vector2((float)(radius * Math.Cos(theta)), (float)(radius * Math.Sin(theta))));
             }
-            points.Add(new Vector2((float)(radius * Math.Cos((double)0)), (float)(radius * Math.Sin((double)0))));
+            points.Add(new Vector2((float)(radius * Math.Cos(0)), (float)(radius * Math.Sin(0))));
 
             circleCache.Add(key, points);
 
@@ -152,12 +152,12 @@ namespace Arcade
         public static void DrawCircle(this SpriteBatch spriteBatch, Vector2 point, float radius, int sides, Color color, int width = 1)
         {
             // width / 2 is integer division: width 3 adds 1 to the radius, width 1 adds nothing.
-            spriteBatch.DrawPolyline(point, AngleToVector((double)(radius + width / 2), sides), color, width);
+            spriteBatch.DrawPolyline(point, AngleToVector(radius + width / 2, sides), color, width);
         }
 
         public static void DrawCircle(this SpriteBatch spriteBatch, float x, float y, float radius, int sides, Color color, int width = 1)
         {
-            spriteBatch.DrawPolyline(new Vector2(x, y), AngleToVector((double)(radius + width / 2), sides), color, width);
+            spriteBatch.DrawPolyline(new Vector2(x, y), AngleToVector(radius + width / 2, sides), color, width);
         }
 
         public static void FillRectangle(this SpriteBatch spriteBatch, Rectangle rectangle, Color color)

@@ -16,13 +16,11 @@ namespace Arcade
 
 		private int interval;
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public bool IsRunning()
 		{
 			return running;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		private void SetRunning(bool isRunning)
 		{
 			running = isRunning;

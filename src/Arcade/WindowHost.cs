@@ -35,7 +35,7 @@ namespace Arcade
 		{
 			// Centres the scaled window on the screen, clamped so it never starts off the top-left
 			// edge.
-			gameWindow.Position = new Microsoft.Xna.Framework.Point(Math.Max(0, SystemResolution.Width / 2 - OptionsManager.ToPixels((decimal)Center)), Math.Max(0, SystemResolution.Height / 2 - OptionsManager.ToPixels((decimal)Middle)));
+			gameWindow.Position = new Microsoft.Xna.Framework.Point(Math.Max(0, SystemResolution.Width / 2 - OptionsManager.ToPixels(Center)), Math.Max(0, SystemResolution.Height / 2 - OptionsManager.ToPixels(Middle)));
 		}
 
 		public static void SetBorderless(bool borderless)

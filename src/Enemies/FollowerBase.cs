@@ -20,8 +20,8 @@ namespace Enemies {
 
         public FollowerBase(string name, int startX, int side) : base(name)
         {
-            position = new Vector2((float)startX, 192f);
-            offset = new Vector2((float)(64 * side), 0f);
+            position = new Vector2(startX, 192f);
+            offset = new Vector2(64 * side, 0f);
         }
 
         public void FlyAway()
@@ -76,7 +76,7 @@ namespace Enemies {
                 {
                     // Moves along the heading, scaled per axis by the speed magnitudes. The speed
                     // signs only pick frame and flip, then each speed loses 1 per tick.
-                    position += angle.ToVector() * new Vector2((float)Math.Abs(speedH), (float)Math.Abs(speedV));
+                    position += angle.ToVector() * new Vector2(Math.Abs(speedH), Math.Abs(speedV));
                     speedH = (Math.Abs(speedH) - 1) * Math.Sign(speedH);
                     speedV = (Math.Abs(speedV) - 1) * Math.Sign(speedV);
                 }
