@@ -52,7 +52,7 @@ namespace Arcade
 		/// Called every frame while the popup is open; once TryCapture returns false the value is
 		/// committed, saved and the popup is closed.
 		/// </summary>
-		public void Initialize()
+		public void Update()
 		{
 			if (!TryCapture())
 			{

@@ -90,7 +90,7 @@ namespace Arcade {
             }
             if (CanShoot() && InputManager.IsPressed(ControlAction.Shoot))
             {
-                screen.AddEnemy(CreateBullet());
+                screen.AddProjectile(CreateBullet());
                 timerShoot.Start();
             }
         }

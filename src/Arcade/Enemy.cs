@@ -454,7 +454,7 @@ namespace Arcade {
                 }
                 if (!timerShoot.IsRunning())
                 {
-                    screen.AddEnemy(CreateBullet(enemy, screen));
+                    screen.AddProjectile(CreateBullet(enemy, screen));
                     timerShoot = new Timer(Rng.NextRange(Program.FPS / 4, Program.FPS * 2), null);
                     timerShoot.Start();
                 }

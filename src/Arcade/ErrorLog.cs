@@ -23,44 +23,44 @@ namespace Arcade
 		public static void Report(Exception exception, bool silent = false)
 		{
 			// The short message is used for the dialog; the file gets the full trace.
-			string text = "ERROR: " + exception.Message;
+			string message = "ERROR: " + exception.Message;
 			if (!silent)
 			{
-				Log(text);
+				Log(message);
 			}
-			text += Environment.NewLine;
-			string text2;
+			message += Environment.NewLine;
+			string report;
 			try
 			{
-				text2 = text + Environment.NewLine;
-				string text3 = "";
+				report = message + Environment.NewLine;
+				string previousLine = "";
 				StackFrame[] frames = new StackTrace(exception, fNeedFileInfo: true).GetFrames();
 				foreach (StackFrame stackFrame in frames)
 				{
-					string text4 = ">" + stackFrame.GetMethod().DeclaringType?.ToString() + " " + ((stackFrame.GetFileLineNumber() != 0) ? (":" + stackFrame.GetFileLineNumber() + " ") : "") + "(" + stackFrame.GetMethod().Name + ")" + Environment.NewLine;
+					string line = ">" + stackFrame.GetMethod().DeclaringType?.ToString() + " " + ((stackFrame.GetFileLineNumber() != 0) ? (":" + stackFrame.GetFileLineNumber() + " ") : "") + "(" + stackFrame.GetMethod().Name + ")" + Environment.NewLine;
 					// The same frame line repeated back to back is written only once, which
 					// shortens deep recursion traces.
-					if (text4 != text3)
+					if (line != previousLine)
 					{
-						text2 += text4;
+						report += line;
 					}
-					text3 = text4;
+					previousLine = line;
 				}
 			}
 			catch
 			{
 				// If building the frames throws, the plain StackTrace text is used instead.
-				text2 = text + exception.StackTrace;
+				report = message + exception.StackTrace;
 			}
 			lock (logLock)
 			{
-				File.AppendAllText(ErrorFile, "[" + DateTime.Now.ToString(DateFormat) + "] " + Environment.NewLine + text2 + Environment.NewLine + Environment.NewLine);
+				File.AppendAllText(ErrorFile, "[" + DateTime.Now.ToString(DateFormat) + "] " + Environment.NewLine + report + Environment.NewLine + Environment.NewLine);
 			}
 			if (!silent)
 			{
 				// Shows the mouse cursor so the message box can be clicked.
 				Cursor.Show();
-				MessageBox.Show(text, AppDomain.CurrentDomain.FriendlyName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(message, AppDomain.CurrentDomain.FriendlyName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				MainGame.FlagCriticalError();
 			}
 		}
@@ -71,12 +71,12 @@ namespace Arcade
 			{
 				if (File.Exists(ErrorFile))
 				{
-					string[] array = File.ReadAllLines(ErrorFile);
+					string[] lines = File.ReadAllLines(ErrorFile);
 					// Over 255 lines, the older half is dropped; for example 300 lines keep the
 					// last 150.
-					if (array.Length > 255)
+					if (lines.Length > 255)
 					{
-						File.WriteAllLines(ErrorFile, array.Skip(array.Length / 2).ToArray());
+						File.WriteAllLines(ErrorFile, lines.Skip(lines.Length / 2).ToArray());
 					}
 				}
 			}

@@ -142,10 +142,7 @@ namespace Arcade
             return !this.WasPressed(button) && this.IsPressed(button);
         }
 
-        /// <summary>
-        /// Despite the name, this checks for a new press on any of the buttons, not for a held one.
-        /// </summary>
-        public bool IsAnyPressed(params GamepadButton[] buttons)
+        public bool IsAnyJustPressed(params GamepadButton[] buttons)
         {
             bool result = false;
             foreach (GamepadButton button in buttons)
@@ -335,7 +332,7 @@ namespace Arcade
         /// This returns true only when Shoot is bound to one of the current move directions; it
         /// does not read the pad.
         /// </summary>
-        public static bool IsShootPressed()
+        public static bool IsShootOnMoveButton()
         {
             return GamePadInput.IsMoveButton(OptionsManager.gamepad[ControlAction.Shoot]);
         }

@@ -53,7 +53,7 @@ namespace Arcade
 			// Load data.
 			List<byte> levelInput = new List<byte>();
 			bool needNextMarker = false;
-			int currentLevel = 0;
+			int column = 0;
 			while (data.BaseStream.Position != data.BaseStream.Length)
 			{
 				byte nextByte = data.ReadByte();
@@ -62,14 +62,14 @@ namespace Arcade
 				// column marker.
 				if (needNextMarker && nextByte == 254)
 				{
-					spawn.Add(currentLevel);	// Spawn time.
+					spawn.Add(column);	// Spawn time.
 					// Stored as 254 minus the byte, so a byte of 254 gives kind 0, an enemy, and
 					// 253 gives kind 1, a power-up.
 					spawn.Add(254 - data.ReadByte());	// Data type.
 					spawn.Add(data.ReadByte());	// Entity type.
 					spawn.Add(data.ReadInt32());	// X value.
 					spawn.Add(data.ReadInt32());	// Y value.
-					spawn.Add(data.ReadByte());	// Satus.
+					spawn.Add(data.ReadByte());	// Status.
 
 					needNextMarker = true;
 				}
@@ -78,7 +78,7 @@ namespace Arcade
 					levelInput.Add(nextByte);
 					needNextMarker = nextByte == 255;
 
-					if (needNextMarker) { currentLevel++; }
+					if (needNextMarker) { column++; }
 				}
 			}
 			data.Close();
@@ -162,27 +162,27 @@ namespace Arcade
 			}
 		}
 
-		public void AddPlayer(Enemy bullet)
-		{ entities.Insert(0, bullet); }
+		public void AddEnemy(Enemy enemy)
+		{ entities.Insert(0, enemy); }
 
-		public void AddEnemy(Streak bullet)
+		public void AddProjectile(Streak bullet)
 		{
 			// Projectiles other than sprays and clouds are capped at four on screen; extra ones
 			// are silently dropped.
-			int enemyCount = 0;
+			int projectileCount = 0;
 			if (!(bullet is SprayBase || bullet is Cloud))
 			{
 				foreach (var entity in entities)
-				{ if (entity is Streak) { enemyCount++; } }
+				{ if (entity is Streak) { projectileCount++; } }
 			}
 
 			// Inserted at the front so new projectiles are updated and drawn before existing
 			// entities.
-			if (enemyCount < 4)
+			if (projectileCount < Streak.MaxAmount)
 			{ entities.Insert(0, bullet); }
 		}
 
-		public void UpdateAll()
+		public void KillAllEnemies()
 		{
 			foreach (var entity in entities)
 			{
@@ -239,7 +239,7 @@ namespace Arcade
 			if (stats.level == 3)
 			{ EndGame(); return; }
 
-			engine.ShowLevel(stats);
+			engine.ShowSummary(stats);
 		}
 
 		public void EndGame()

@@ -42,8 +42,8 @@ namespace Arcade
 
         protected override void Commit()
         {
-            // Stores the captured button under the action this row's parent maps to.
-            OptionsManager.gamepad[InputManager.ActionFromKey(Parent())] = currentGamepadButton;
+            // Stores the captured button under the action this row's id maps to.
+            OptionsManager.gamepad[InputManager.ActionFromKey(GetId())] = currentGamepadButton;
         }
 
         protected override string GetLabel(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, int y)

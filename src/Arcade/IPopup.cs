@@ -7,7 +7,7 @@ namespace Arcade {
     public interface IPopup {
         bool IsDone();
 
-        void Initialize();
+        void Update();
 
         void Draw(SpriteBatch spriteBatch);
     }

@@ -9,14 +9,14 @@ namespace Arcade
 	/// </summary>
 	internal static class InputManager
 	{
-		static InputIcons touch;
+		static InputIcons icons;
 		static KeyboardDevice keyboard;
 		static MouseDevice mouse;
 		static GamePadInput gamepad;
 
-		public static InputIcons Touch {
-			get { return touch; }
-			private set { touch = value; }
+		public static InputIcons Icons {
+			get { return icons; }
+			private set { icons = value; }
 		}
 
 		public static KeyboardDevice Keyboard {
@@ -38,7 +38,7 @@ namespace Arcade
 		/// Initialize Inputs
 		/// </summary>
 		public static void Initialize() {
-			Touch = new InputIcons();
+			Icons = new InputIcons();
 			Keyboard = new KeyboardDevice();
 			Mouse = new MouseDevice();
 			Gamepad = new GamePadInput();
@@ -60,7 +60,7 @@ namespace Arcade
 		/// held.
 		/// </summary>
 		public static bool IsHeld(ControlAction key) {
-			return Keyboard.IsKeyDown2(OptionsManager.keyboard[key]) || Gamepad.IsPressed(GamePadInput.GetBoundButton(key));
+			return Keyboard.IsKeyDown(OptionsManager.keyboard[key]) || Gamepad.IsPressed(GamePadInput.GetBoundButton(key));
 		}
 
 		public static bool IsPressed(ControlAction key) {
@@ -75,28 +75,28 @@ namespace Arcade
 			return Keyboard.IsKeyPressed(Keys.Escape) || Keyboard.IsKeyPressed(Keys.Back) || Gamepad.IsJustPressed(GamepadButton.Back);
 		}
 
-		public static bool IsConfirmPressed(bool military = false) {
+		public static bool IsConfirmPressed(bool allowMouse = false) {
 			// Alt is excluded so Alt+Enter only toggles fullscreen and does not also confirm. The
-			// mouse click counts only when the caller passes military.
-			return !Keyboard.AnyKeyDown(Keys.LeftAlt, Keys.RightAlt) && (Keyboard.AnyKeyPressed(Keys.Enter, Keys.Space) || Gamepad.IsAnyPressed(GamepadButton.A, GamepadButton.Start) || IsPressed(ControlAction.Shoot) || military && Mouse.IsButtonPressed(MouseButton.Left));
+			// mouse click counts only when the caller passes allowMouse.
+			return !Keyboard.AnyKeyDown(Keys.LeftAlt, Keys.RightAlt) && (Keyboard.AnyKeyPressed(Keys.Enter, Keys.Space) || Gamepad.IsAnyJustPressed(GamepadButton.A, GamepadButton.Start) || IsPressed(ControlAction.Shoot) || allowMouse && Mouse.IsButtonPressed(MouseButton.Left));
 		}
 
 		public static bool IsUpPressed() {
-			return Keyboard.AnyKeyPressed(Keys.Up, Keys.W) || Gamepad.IsAnyPressed(GamepadButton.DUp, GamepadButton.LSUp);
+			return Keyboard.AnyKeyPressed(Keys.Up, Keys.W) || Gamepad.IsAnyJustPressed(GamepadButton.DUp, GamepadButton.LSUp);
 		}
 
 		public static bool IsDownPressed() {
-			return Keyboard.AnyKeyPressed(Keys.Down, Keys.S) || Gamepad.IsAnyPressed(GamepadButton.DDown, GamepadButton.LSDown);
+			return Keyboard.AnyKeyPressed(Keys.Down, Keys.S) || Gamepad.IsAnyJustPressed(GamepadButton.DDown, GamepadButton.LSDown);
 		}
 
 		public static bool IsRightPressed() {
 			// A wheel "button" is down for the one frame in which the scroll value rose since the
 			// last snapshot, so each scroll step moves one position in a menu.
-			return Keyboard.AnyKeyPressed(Keys.Right, Keys.D) || Mouse.IsButtonDown(MouseButton.WheelUp) || Gamepad.IsAnyPressed(GamepadButton.DRight, GamepadButton.LSRight);
+			return Keyboard.AnyKeyPressed(Keys.Right, Keys.D) || Mouse.IsButtonDown(MouseButton.WheelUp) || Gamepad.IsAnyJustPressed(GamepadButton.DRight, GamepadButton.LSRight);
 		}
 
 		public static bool IsLeftPressed() {
-			return Keyboard.AnyKeyPressed(Keys.Left, Keys.A) || Mouse.IsButtonDown(MouseButton.WheelDown) || Gamepad.IsAnyPressed(GamepadButton.DLeft, GamepadButton.LSLeft);
+			return Keyboard.AnyKeyPressed(Keys.Left, Keys.A) || Mouse.IsButtonDown(MouseButton.WheelDown) || Gamepad.IsAnyJustPressed(GamepadButton.DLeft, GamepadButton.LSLeft);
 		}
 
 		public static bool IsFullscreenToggled() {
@@ -133,8 +133,8 @@ namespace Arcade
 		/// Drops the first three characters of the option's name and parses the rest as an action.
 		/// A name shorter than three characters makes Substring throw.
 		/// </summary>
-		public static ControlAction ActionFromKey(OptionItem stage) {
-			return ParseAction(stage.ToString().Substring(3));
+		public static ControlAction ActionFromKey(OptionItem item) {
+			return ParseAction(item.ToString().Substring(3));
 		}
 	}
 
@@ -160,7 +160,7 @@ namespace Arcade
 		/// </summary>
 		/// <param name="key">Key to be checked</param>
 		/// <returns></returns>
-		public bool IsKeyDown2(Keys key) {
+		public bool IsKeyDown(Keys key) {
 			return Keyboard.GetState().IsKeyDown(key);
 		}
 		/// <summary>
@@ -173,7 +173,7 @@ namespace Arcade
 			// match.
 			bool returnValue = false;
 			foreach (Keys k in keys) {
-				returnValue |= IsKeyDown2(k);
+				returnValue |= IsKeyDown(k);
 			}
 			return returnValue;
 		}
@@ -193,7 +193,7 @@ namespace Arcade
 		public bool IsKeyPressed(Keys key) {
 			// True only in the first frame a key is down. Holding the key gives false from the
 			// next Update on.
-			return (!WasKeyDown(key) && IsKeyDown2(key));
+			return (!WasKeyDown(key) && IsKeyDown(key));
 		}
 		/// <summary>
 		/// Check if any of the specified keys just started being pressed
@@ -213,7 +213,7 @@ namespace Arcade
 		/// <param name="key">Key to be checked</param>
 		/// <returns></returns>
 		public bool IsKeyReleased(Keys key) {
-			return (WasKeyDown(key) && !IsKeyDown2(key));
+			return (WasKeyDown(key) && !IsKeyDown(key));
 		}
 		/// <summary>
 		/// Check if any of the specified keys were released
@@ -235,7 +235,7 @@ namespace Arcade
 			return Keyboard.GetState().GetPressedKeys().Length != 0;
 		}
 
-		public Keys[] GetPressedKeys2() {
+		public Keys[] GetPressedKeys() {
 			return Keyboard.GetState().GetPressedKeys();
 		}
 

@@ -59,7 +59,7 @@ namespace Arcade
 			}
 			else if (InputManager.Keyboard.HasPressedKeys())
 			{
-				Keys[] pressedKeys = InputManager.Keyboard.GetPressedKeys2();
+				Keys[] pressedKeys = InputManager.Keyboard.GetPressedKeys();
 				Keys key = pressedKeys[0];
 				// When several keys are held and one of them is RightAlt, RightAlt is taken
 				// instead of the first key in the array.
@@ -84,7 +84,7 @@ namespace Arcade
 		protected override void Commit()
 		{
 			// The action is looked up from this item's OptionItem id.
-			OptionsManager.keyboard[InputManager.ActionFromKey(Parent())] = currentKey;
+			OptionsManager.keyboard[InputManager.ActionFromKey(GetId())] = currentKey;
 		}
 
 		protected override string GetLabel(SpriteBatch spriteBatch, int y)

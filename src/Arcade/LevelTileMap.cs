@@ -36,13 +36,13 @@ namespace Arcade {
 		}
 
 		/// <summary>
-		/// dataOther is changed in place: padding bytes are inserted at its front and one is added
+		/// levelData is changed in place: padding bytes are inserted at its front and one is added
 		/// at its end. Textures must be loaded before the row pass, since rows take their textures
 		/// from this table.
 		/// </summary>
-		public void LoadLevel(GameScreen screen, List<byte> dataOther, int level)
+		public void LoadLevel(GameScreen screen, List<byte> levelData, int level)
 		{
-			this.data = dataOther;
+			this.data = levelData;
 			string text = "Textures/Level" + level.ToString() + "/";
 			// Tile codes index this table, so a code with no texture loaded for this level gives a
 			// null texture.
@@ -216,24 +216,24 @@ namespace Arcade {
 		/// </summary>
 		private void ReadNextLine()
 		{
-			int num = 0;
-			List<ScrollingTile> list = new List<ScrollingTile>();
+			int column = 0;
+			List<ScrollingTile> row = new List<ScrollingTile>();
 			while (this.data[this.dataPos] != byte.MaxValue)
 			{
 				if (this.data[this.dataPos] > 128)
 				{
-					num = 254 - (int)this.data[this.dataPos];
+					column = 254 - this.data[this.dataPos];
 				}
 				else
 				{
-					list.Add(new ScrollingTile(num, this.textures[(int)this.data[this.dataPos]]));
-					num++;
+					row.Add(new ScrollingTile(column, this.textures[this.data[this.dataPos]]));
+					column++;
 				}
 				this.dataPos++;
 			}
 			// Step past the terminator so the next call starts on the next row.
 			this.dataPos++;
-			this.tiles.Add(list);
+			this.tiles.Add(row);
 			// Keep a fixed window of rows, dropping the oldest once it has scrolled off.
 			if (this.tiles.Count > LevelTileMap.SizeInTiles + this.offset + 1)
 			{

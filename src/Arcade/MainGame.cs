@@ -128,19 +128,19 @@ namespace Arcade
             screen.Initialize();
         }
 
-        public void ShowMainMenu()
+        public void ShowGame()
         {
             ScreenSwitch(new GameScreen(this));
         }
 
-        public void ShowMainMenuFor(PlayerState level)
+        public void ShowGame(PlayerState stats)
         {
-            ScreenSwitch(new GameScreen(this, level));
+            ScreenSwitch(new GameScreen(this, stats));
         }
 
-        public void ShowLevel(PlayerState selectedLevel)
+        public void ShowSummary(PlayerState stats)
         {
-            ScreenSwitch(new SummaryScreen(this, selectedLevel));
+            ScreenSwitch(new SummaryScreen(this, stats));
         }
 
         public void ShowIntro()
@@ -156,10 +156,10 @@ namespace Arcade
                 return;
             }
 
-            // Screen and input advance only when screen.IsLoaded is false and the background load
-            // has finished; otherwise only the loading screen moves, and only while it is fully
-            // shaded.
-            if (!screen.IsLoaded && !isLoading)
+            // Screen and input advance only once the screen has loaded its content and the
+            // background load has finished; otherwise only the loading screen moves, and only
+            // while it is fully shaded.
+            if (!screen.IsLoadingContent && !isLoading)
             {
                 loadingScreen.Update();
                 screen.Update();
@@ -190,7 +190,7 @@ namespace Arcade
                 return;
             }
 
-            if (screen.IsLoaded || isLoading)
+            if (screen.IsLoadingContent || isLoading)
             {
                 loadingScreen.Draw();
 

@@ -10,7 +10,7 @@ namespace Arcade
     class MenuItem
     {
         public const int Height = 25;
-        private OptionItem element;
+        private OptionItem id;
         private string text;
         protected Action onPress;
 
@@ -19,19 +19,19 @@ namespace Arcade
             return onPress != null;
         }
 
-        public OptionItem Parent()
+        public OptionItem GetId()
         {
-            return element;
+            return id;
         }
 
-        private void SetParent(OptionItem id)
+        private void SetId(OptionItem id)
         {
-            element = id;
+            this.id = id;
         }
         
         public MenuItem(OptionItem id, string text, Action onPress = null)
         {
-            SetParent(id);
+            SetId(id);
             this.text = text;
             this.onPress = onPress;
         }

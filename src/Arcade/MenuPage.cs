@@ -13,20 +13,20 @@ namespace Arcade
 
 		protected MenuScreen menu;
 
-		private MenuPageId menuId;
+		private MenuPageId parentId;
 
 		private List<MenuItem> items;
 
 		private int selectedIndex;
 
-		public MenuPageId GetMenuId()
+		public MenuPageId GetParentId()
 		{
-			return menuId;
+			return parentId;
 		}
 
-		private void SetMenuId(MenuPageId id)
+		private void SetParentId(MenuPageId id)
 		{
-			menuId = id;
+			parentId = id;
 		}
 
 		public int GetSelectedIndex()
@@ -39,10 +39,7 @@ namespace Arcade
 			selectedIndex = index;
 		}
 
-		/// <summary>
-		/// True when nothing is selected, despite the name.
-		/// </summary>
-		public bool HasSelection()
+		public bool HasNoSelection()
 		{
 			return GetSelectedIndex() == -1;
 		}
@@ -60,9 +57,9 @@ namespace Arcade
 			SetSelectedIndex(0);
 		}
 
-		protected void OpenMenu(MenuPageId id)
+		protected void SetParentPage(MenuPageId id)
 		{
-			SetMenuId(id);
+			SetParentId(id);
 			// Starts on the Back item; if there is none, the selection is -1.
 			SelectById(OptionItem.Back);
 		}
@@ -79,7 +76,7 @@ namespace Arcade
 		{
 			foreach (MenuItem item in items)
 			{
-				if (item.Parent() == id)
+				if (item.GetId() == id)
 				{
 					T val = item as T;
 					if (val != null)
@@ -95,7 +92,7 @@ namespace Arcade
 		{
 			if (GetSelectedIndex() != -1 && items[GetSelectedIndex()].HasAction())
 			{
-				return items[GetSelectedIndex()].Parent() == id;
+				return items[GetSelectedIndex()].GetId() == id;
 			}
 			return false;
 		}
@@ -104,7 +101,7 @@ namespace Arcade
 		{
 			if (GetSelectedIndex() != -1)
 			{
-				return items[GetSelectedIndex()].Parent();
+				return items[GetSelectedIndex()].GetId();
 			}
 			return OptionItem.None;
 		}
@@ -180,7 +177,7 @@ namespace Arcade
 			// When several items match, the last one wins.
 			for (int i = 0; i < items.Count; i++)
 			{
-				if (items[i].Parent() == id && items[i].HasAction())
+				if (items[i].GetId() == id && items[i].HasAction())
 				{
 					SetSelectedIndex(i);
 				}
@@ -258,7 +255,7 @@ namespace Arcade
 			AddItem(new MenuItem(OptionItem.None));
 			AddItem(new MenuItem(OptionItem.DefaultControls, "Reset", ResetControls));
 			AddItem(new MenuItem(OptionItem.Back, "Back", menuScreen.ReturnToOptions));
-			OpenMenu(MenuPageId.Options);
+			SetParentPage(MenuPageId.Options);
 		}
 
 		private void OpenKeyboard()
@@ -295,7 +292,7 @@ namespace Arcade
 			AddItem(new GamepadBindingItem(OptionItem.BtnShoot, "Shoot", BindShoot));
 			AddItem(new MenuItem(OptionItem.None));
 			AddItem(new MenuItem(OptionItem.Back, "Back", menuScreen.ShowControls));
-			OpenMenu(MenuPageId.Controls);
+			SetParentPage(MenuPageId.Controls);
 		}
 
 		private void OnMoveChanged()
@@ -320,8 +317,8 @@ namespace Arcade
 
 		private void CycleMove(bool forward = true)
 		{
-			// Keeps cycling while shoot is held, and each step is written to the gamepad Move
-			// binding.
+			// Keeps cycling while shoot is bound to a move direction, and each step is written to
+			// the gamepad Move binding.
 			do
 			{
 				if (forward)
@@ -334,7 +331,7 @@ namespace Arcade
 				}
 				OptionsManager.gamepad[ControlAction.Move] = GetMoveButton();
 			}
-			while (GamePadInput.IsShootPressed());
+			while (GamePadInput.IsShootOnMoveButton());
 			// Saved once, after the loop ends.
 			OptionsManager.Save();
 		}
@@ -385,7 +382,7 @@ namespace Arcade
 			AddItem(new KeyBindingItem(OptionItem.KeyShoot, "Shoot", BindShoot));
 			AddItem(new MenuItem(OptionItem.None));
 			AddItem(new MenuItem(OptionItem.Back, "Back", menuScreen.ShowControls));
-			OpenMenu(MenuPageId.Controls);
+			SetParentPage(MenuPageId.Controls);
 		}
 
 		private void BindUp()
@@ -551,7 +548,7 @@ namespace Arcade
 
 		private void Play()
 		{
-			engine.ShowMainMenu();
+			engine.ShowGame();
 		}
 
 		private void OpenOptions()

@@ -11,35 +11,35 @@ namespace Arcade {
         public static Point StartPosition;
         private Rectangle frame;
         private Texture2D background;
-        private MenuPage currentItem;
+        private MenuPage currentPage;
         private SelectionCursor gamepadSky;
         private bool isOptions;
         private Timer musicDelay;
-        private MainMenuScreen options;
+        private MainMenuScreen mainMenu;
         /// <summary>
         /// Keyed by page id so ReturnToOptions can swap to whichever page the current one reports
-        /// through GetMenuId.
+        /// as its parent through GetParentId.
         /// </summary>
-        private Dictionary<MenuPageId, MenuPage> optionsMenuItems;
+        private Dictionary<MenuPageId, MenuPage> pages;
         private IPopup popup;
         private Dialog screenOptions;
         private ContinueDialog textBox;
 
         public MenuScreen(MainGame engine) : base(engine) {
             Name = "menu";
-            optionsMenuItems = new Dictionary<MenuPageId, MenuPage>();
-            optionsMenuItems[MenuPageId.Options] = new SoundOptionsPage(engine, this);
-            optionsMenuItems[MenuPageId.Controls] = new OptionsPage(engine, this);
-            optionsMenuItems[MenuPageId.Keyboard] = new KeyboardControlsPage(engine, this);
-            optionsMenuItems[MenuPageId.Gamepad] = new ControlsPage(engine, this);
+            pages = new Dictionary<MenuPageId, MenuPage>();
+            pages[MenuPageId.Options] = new SoundOptionsPage(engine, this);
+            pages[MenuPageId.Controls] = new OptionsPage(engine, this);
+            pages[MenuPageId.Keyboard] = new KeyboardControlsPage(engine, this);
+            pages[MenuPageId.Gamepad] = new ControlsPage(engine, this);
             // Static and set here, before the frame is built in LoadContent, which offsets it by
             // 25 pixels: (157,108) gives a frame starting at (132,83).
             StartPosition = new Point(157, 108);
             // Must run after all four pages exist, since it writes into the Options, Keyboard and
             // Gamepad pages.
             BindMenuValues();
-            currentItem = optionsMenuItems[MenuPageId.Options];
-            options = new MainMenuScreen(engine, this);
+            currentPage = pages[MenuPageId.Options];
+            mainMenu = new MainMenuScreen(engine, this);
             // Waits Program.FPS ticks, about one second, before resuming music; the timer is only
             // ticked while the window is active.
             musicDelay = new Timer(Program.FPS, PlayBackgroundMusic);
@@ -66,9 +66,9 @@ namespace Arcade {
         /// <summary>
         /// Throws if the page id has no entry in the page dictionary.
         /// </summary>
-        public void SetCurrentPage(MenuPageId itemType, string header, bool swapGamepadSky = false) {
-            currentItem = optionsMenuItems[itemType];
-            if (swapGamepadSky) {
+        public void SetCurrentPage(MenuPageId pageId, string header, bool showGamepadSky = false) {
+            currentPage = pages[pageId];
+            if (showGamepadSky) {
                 // gamepadSky is created in LoadContent, so this must not be called before content
                 // has loaded.
                 gamepadSky.Show();
@@ -90,15 +90,15 @@ namespace Arcade {
         /// the pages show the saved values.
         /// </summary>
         public void BindMenuValues() {
-            optionsMenuItems[MenuPageId.Options].GetItem<ToggleMenuItem>(OptionItem.Fullscreen).SetValue(OptionsManager.IsFullscreen);
-            optionsMenuItems[MenuPageId.Options].GetItem<SliderMenuItem>(OptionItem.Volume).SetValue((int)OptionsManager.MasterVolumePercent);
-            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyUp).SetCurrentKey(OptionsManager.keyboard[ControlAction.Up]);
-            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyDown).SetCurrentKey(OptionsManager.keyboard[ControlAction.Down]);
-            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyLeft).SetCurrentKey(OptionsManager.keyboard[ControlAction.Left]);
-            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyRight).SetCurrentKey(OptionsManager.keyboard[ControlAction.Right]);
-            optionsMenuItems[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyShoot).SetCurrentKey(OptionsManager.keyboard[ControlAction.Shoot]);
-            optionsMenuItems[MenuPageId.Gamepad].GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectItem(InputManager.Gamepad.GetButtonLabel(OptionsManager.gamepad[ControlAction.Move]));
-            optionsMenuItems[MenuPageId.Gamepad].GetItem<GamepadBindingItem>(OptionItem.BtnShoot).SetGamepadButton(OptionsManager.gamepad[ControlAction.Shoot]);
+            pages[MenuPageId.Options].GetItem<ToggleMenuItem>(OptionItem.Fullscreen).SetValue(OptionsManager.IsFullscreen);
+            pages[MenuPageId.Options].GetItem<SliderMenuItem>(OptionItem.Volume).SetValue((int)OptionsManager.MasterVolumePercent);
+            pages[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyUp).SetCurrentKey(OptionsManager.keyboard[ControlAction.Up]);
+            pages[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyDown).SetCurrentKey(OptionsManager.keyboard[ControlAction.Down]);
+            pages[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyLeft).SetCurrentKey(OptionsManager.keyboard[ControlAction.Left]);
+            pages[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyRight).SetCurrentKey(OptionsManager.keyboard[ControlAction.Right]);
+            pages[MenuPageId.Keyboard].GetItem<KeyBindingItem>(OptionItem.KeyShoot).SetCurrentKey(OptionsManager.keyboard[ControlAction.Shoot]);
+            pages[MenuPageId.Gamepad].GetItem<ChoiceMenuItem>(OptionItem.BtnMove).SelectItem(InputManager.Gamepad.GetButtonLabel(OptionsManager.gamepad[ControlAction.Move]));
+            pages[MenuPageId.Gamepad].GetItem<GamepadBindingItem>(OptionItem.BtnShoot).SetGamepadButton(OptionsManager.gamepad[ControlAction.Shoot]);
         }
 
         protected override void LoadContent() {
@@ -108,7 +108,7 @@ namespace Arcade {
             frame = new Rectangle(StartPosition.X - 25, StartPosition.Y - 25, 280, 300);
             gamepadSky = new SelectionCursor(ContentLoader.Load<Texture2D>("Textures/Menu/SkyGamepad", false));
             MusicPlayer.Start();
-            options.Initialize();
+            mainMenu.Initialize();
             screenOptions = new Dialog(frame, "OPTIONS");
             base.LoadContent();
         }
@@ -122,7 +122,7 @@ namespace Arcade {
 
             musicDelay.Tick();
             if (InputManager.IsFullscreenToggled()) {
-                (optionsMenuItems[MenuPageId.Options] as SoundOptionsPage).ToggleFullscreen();
+                (pages[MenuPageId.Options] as SoundOptionsPage).ToggleFullscreen();
             }
 
             // Help is blocked while a popup is open, so it cannot cover a popup waiting for input.
@@ -142,67 +142,67 @@ namespace Arcade {
             }
 
             if (!isOptions) {
-                options.Update();
+                mainMenu.Update();
                 return;
             }
 
             // While a popup is open it gets the frame instead of the page; clearing it returns
             // early so its closing input is not passed on.
             if (popup != null) {
-                popup.Initialize();
+                popup.Update();
                 if (popup.IsDone()) {
                     popup = null;
                     return;
                 }
             } else {
-                if (currentItem == optionsMenuItems[MenuPageId.Keyboard] ||
-                    currentItem == optionsMenuItems[MenuPageId.Gamepad]) {
-                    gamepadSky.MoveTo(currentItem.GetSelectedId());
+                if (currentPage == pages[MenuPageId.Keyboard] ||
+                    currentPage == pages[MenuPageId.Gamepad]) {
+                    gamepadSky.MoveTo(currentPage.GetSelectedId());
                 }
 
                 // Mouse click wins over cancel and confirm in the same frame, so one press never
                 // activates twice.
                 if (InputManager.Mouse.IsButtonPressed(MouseButton.Left) && InputManager.Mouse.ContainsCursor(frame)) {
-                    currentItem.SelectByMouse();
-                    currentItem.Activate();
+                    currentPage.SelectByMouse();
+                    currentPage.Activate();
                 } else if (InputManager.IsCancelPressed()) {
-                    currentItem.Back();
+                    currentPage.Back();
                 } else if (InputManager.IsConfirmPressed(false)) {
-                    currentItem.Activate();
+                    currentPage.Activate();
                 }
 
                 if (InputManager.IsDownPressed()) {
-                    currentItem.MoveDown();
+                    currentPage.MoveDown();
                 }
 
                 if (InputManager.IsUpPressed()) {
-                    currentItem.MoveUp();
+                    currentPage.MoveUp();
                 }
 
                 // When the mouse has left a selection and a key or button is pressed, selection
                 // jumps back to the first item.
-                if (currentItem.HasSelection()) {
+                if (currentPage.HasNoSelection()) {
                     if (InputManager.Keyboard.HasPressedKeys() || InputManager.Gamepad.HasAnyJustPressed()) {
-                        currentItem.SelectIndex(0);
+                        currentPage.SelectIndex(0);
                     }
                 }
 
                 if (InputManager.Mouse.HasMoved()) {
                     if (InputManager.Mouse.ContainsCursor(frame)) {
-                        currentItem.SelectByMouse();
+                        currentPage.SelectByMouse();
                     } else {
                         // Index -1 means no item is selected while the pointer is outside the
                         // frame.
-                        currentItem.SelectIndex(-1);
+                        currentPage.SelectIndex(-1);
                     }
                 }
 
                 if (InputManager.IsRightPressed()) {
-                    currentItem.Increase();
+                    currentPage.Increase();
                 }
 
                 if (InputManager.IsLeftPressed()) {
-                    currentItem.Decrease();
+                    currentPage.Decrease();
                 }
             }
         }
@@ -214,14 +214,14 @@ namespace Arcade {
             spriteBatch.DrawTexture(background, null, SpriteEffects.None, null, null, 1f, 0f);
             if (isOptions) {
                 screenOptions.Draw(spriteBatch);
-                currentItem.DrawItems(spriteBatch);
+                currentPage.DrawItems(spriteBatch);
                 // Cursor is centred horizontally on the frame.
                 gamepadSky.Draw(spriteBatch, frame.X + frame.Width / 2);
             }
 
             // The main menu draws after the options page, and popups and dialogs draw last so they
             // appear on top.
-            options.Draw(spriteBatch);
+            mainMenu.Draw(spriteBatch);
             popup?.Draw(spriteBatch);
             textBox?.Draw(spriteBatch);
             spriteBatch.End();
@@ -240,7 +240,7 @@ namespace Arcade {
         public void ReturnToOptions() {
             OptionsManager.Load();
             BindMenuValues();
-            currentItem = optionsMenuItems[currentItem.GetMenuId()];
+            currentPage = pages[currentPage.GetParentId()];
             screenOptions.SetTitle("OPTIONS");
         }
     }

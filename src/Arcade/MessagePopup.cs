@@ -33,7 +33,7 @@ namespace Arcade
             frame = new Rectangle();
         }
 
-        public void Initialize()
+        public void Update()
         {
             // The frame is set in Draw, so before the first draw it is empty and a mouse click
             // cannot hit it.

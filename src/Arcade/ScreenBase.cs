@@ -6,17 +6,17 @@ namespace Arcade {
     /// Base screen that is itself the render target its Draw fills, full window size.
     /// </summary>
     abstract class ScreenBase : RenderTarget2D {
-        private bool runContent;
+        private bool loadingContent;
         protected MainGame engine;
         protected SpriteBatch spriteBatch;
         protected Thread backgroundThread;
 
-        public bool IsLoaded {
+        public bool IsLoadingContent {
             get {
-                return runContent;
+                return loadingContent;
             }
             private set {
-                runContent = value;
+                loadingContent = value;
             }
         }
 
@@ -28,7 +28,7 @@ namespace Arcade {
         protected virtual void LoadContent() {
             // Pause of five frames: at 60 FPS, 1000/60 = 16 ms, times 5 is 80 ms.
             Thread.Sleep(1000 / Program.FPS * 5);
-            IsLoaded = false;
+            IsLoadingContent = false;
         }
 
         public virtual void Initialize() {
@@ -36,8 +36,8 @@ namespace Arcade {
             // Content loads on a background thread; IsBackground lets the process exit without
             // waiting for it.
             backgroundThread = new Thread(LoadContent) { IsBackground = true };
-            // IsLoaded is true while loading and is cleared by LoadContent when it finishes.
-            IsLoaded = true;
+            // Set while loading and cleared by LoadContent when it finishes.
+            IsLoadingContent = true;
             backgroundThread.Start();
         }
 

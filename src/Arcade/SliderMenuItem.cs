@@ -57,7 +57,7 @@ namespace Arcade
 		/// <summary>
 		/// Runs every frame while dragging; releasing the left button closes the popup.
 		/// </summary>
-		public void Initialize()
+		public void Update()
 		{
 			if (InputManager.Mouse.IsButtonReleased(MouseButton.Left))
 			{

@@ -101,7 +101,7 @@ namespace Arcade {
 
                 stats.bonus = 0;
                 stats.multiplier = 1;
-                engine.ShowMainMenuFor(stats);
+                engine.ShowGame(stats);
             }
         }
 

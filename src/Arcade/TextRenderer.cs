@@ -27,7 +27,7 @@ namespace Arcade
         public static void LoadFonts()
         {
             // Icons are loaded first because segment widths read IconSize while measuring markup.
-            InputManager.Touch.Load();
+            InputManager.Icons.Load();
             RegisterFont(TextStyle.TextRole.HUDText, ContentLoader.Load<SpriteFont>("Fonts/HUDText", true));
             SetDefaultColor(TextStyle.TextRole.HUDText, Palette.Pink);
             RegisterFont(TextStyle.TextRole.HUDValue, ContentLoader.Load<SpriteFont>("Fonts/HUDValue", true));
@@ -321,9 +321,9 @@ namespace Arcade
         /// One inline icon. Draw must advance offset by the width it occupies so the text after it
         /// is placed correctly.
         /// </summary>
-        private abstract class TextSegment<T0>
+        private abstract class TextSegment<T>
         {
-            protected T0 name;
+            protected T name;
 
             private int width;
 
@@ -344,41 +344,41 @@ namespace Arcade
             }
         }
 
-        private class ButtonSegment : TextRenderer.TextSegment<GamepadButton>
+        private class ButtonSegment : TextSegment<GamepadButton>
         {
             public ButtonSegment(string buttonName)
             {
                 // A failed parse leaves the default enum value, so unknown names still draw some
                 // icon instead of throwing.
                 Enum.TryParse<GamepadButton>(buttonName, out this.name);
-                this.Width = InputManager.Touch.IconSize;
+                this.Width = InputManager.Icons.IconSize;
             }
 
             public override void Draw(SpriteBatch spriteBatch, Vector2 position, ref int offset)
             {
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.GetButtonIcon(this.name), position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Icons.GetButtonIcon(this.name), position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
                 offset = offset + this.Width;
             }
         }
 
-        private class MouseSegment : TextRenderer.TextSegment<string>
+        private class MouseSegment : TextSegment<string>
         {
             public MouseSegment(string buttonName)
             {
                 this.name = buttonName;
-                this.Width = InputManager.Touch.IconSize;
+                this.Width = InputManager.Icons.IconSize;
             }
 
             public override void Draw(SpriteBatch spriteBatch, Vector2 position, ref int offset)
             {
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.GetIcon(InputManager.Mouse.ParseButton(this.name)), position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Icons.GetIcon(InputManager.Mouse.ParseButton(this.name)), position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
                 offset = offset + this.Width;
             }
         }
 
-        private class KeySegment : TextRenderer.TextSegment<string>
+        private class KeySegment : TextSegment<string>
         {
-            private TextStyle.TextRole fontName;
+            private TextStyle.TextRole role;
             private float scale;
             private int stringOffset;
 
@@ -390,17 +390,17 @@ namespace Arcade
             public KeySegment(string keyName, TextStyle.TextRole role)
             {
                 this.name = keyName;
-                this.fontName = role;
+                this.role = role;
                 this.Width = (int)TextRenderer.font[role].Font.MeasureString(keyName).X;
-                this.scale = (float)this.Width / InputManager.Touch.IconSize;
+                this.scale = (float)this.Width / InputManager.Icons.IconSize;
                 this.stringOffset = 0;
                 if (this.scale < 0.5f)
                 {
                     this.stringOffset = this.Width % 2 != 0 ? 1 : 0;
-                    this.scale = 0.5f + (float)this.stringOffset / InputManager.Touch.IconSize;
-                    this.stringOffset += (int)((InputManager.Touch.IconSize / 2f - this.Width) / 2f);
+                    this.scale = 0.5f + (float)this.stringOffset / InputManager.Icons.IconSize;
+                    this.stringOffset += (int)((InputManager.Icons.IconSize / 2f - this.Width) / 2f);
                 }
-                this.Width = (int)Math.Round(InputManager.Touch.IconSize * (this.scale + 1f));
+                this.Width = (int)Math.Round(InputManager.Icons.IconSize * (this.scale + 1f));
             }
 
             public override void Draw(SpriteBatch spriteBatch, Vector2 position, ref int offset)
@@ -408,13 +408,13 @@ namespace Arcade
                 // The fixed 16-pixel pull-back and the half-icon offset of the background must
                 // stay matched with the widths counted in the constructor.
                 position.X -= 16f;
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.BackgroundIcon, position + new Vector2(offset - InputManager.Touch.IconSize / 2, 0f), SpriteEffects.None, null, null, 1f, 0f);
-                offset = offset + InputManager.Touch.IconSize / 2;
-                spriteBatch.Draw(InputManager.Touch.FrameIcon, position + new Vector2(offset, 0f), null, Color.White, 0f, Vector2.Zero, new Vector2(this.scale, 1f), SpriteEffects.None, 0f);
-                spriteBatch.DrawString(TextRenderer.font[this.fontName].Font, this.name, position + new Vector2(offset + this.stringOffset, 2f), Color.Black, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
-                offset = offset + (int)Math.Round(this.scale * InputManager.Touch.IconSize);
-                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Touch.SeparatorIcon, position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
-                offset = offset + InputManager.Touch.IconSize / 2;
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Icons.BackgroundIcon, position + new Vector2(offset - InputManager.Icons.IconSize / 2, 0f), SpriteEffects.None, null, null, 1f, 0f);
+                offset = offset + InputManager.Icons.IconSize / 2;
+                spriteBatch.Draw(InputManager.Icons.FrameIcon, position + new Vector2(offset, 0f), null, Color.White, 0f, Vector2.Zero, new Vector2(this.scale, 1f), SpriteEffects.None, 0f);
+                spriteBatch.DrawString(TextRenderer.font[this.role].Font, this.name, position + new Vector2(offset + this.stringOffset, 2f), Color.Black, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
+                offset = offset + (int)Math.Round(this.scale * InputManager.Icons.IconSize);
+                SpriteExtensions.DrawTexture(spriteBatch, InputManager.Icons.SeparatorIcon, position + new Vector2(offset, 0f), SpriteEffects.None, null, null, 1f, 0f);
+                offset = offset + InputManager.Icons.IconSize / 2;
             }
         }
     }

@@ -125,7 +125,7 @@ namespace Arcade
             spriteBatch.DrawRectangleOutline(new Rectangle((int)point.X, (int)point.Y, (int)size.X, (int)size.Y), color, width);
         }
 
-        private static List<Vector2> AngleToVector(double radius, int sides)
+        private static List<Vector2> GetCirclePoints(double radius, int sides)
         {
             // Points are cached per radius and side count, so each circle shape is built once and
             // the cache is cleared only by LoadPixel.
@@ -152,12 +152,12 @@ namespace Arcade
         public static void DrawCircle(this SpriteBatch spriteBatch, Vector2 point, float radius, int sides, Color color, int width = 1)
         {
             // width / 2 is integer division: width 3 adds 1 to the radius, width 1 adds nothing.
-            spriteBatch.DrawPolyline(point, AngleToVector(radius + width / 2, sides), color, width);
+            spriteBatch.DrawPolyline(point, GetCirclePoints(radius + width / 2, sides), color, width);
         }
 
         public static void DrawCircle(this SpriteBatch spriteBatch, float x, float y, float radius, int sides, Color color, int width = 1)
         {
-            spriteBatch.DrawPolyline(new Vector2(x, y), AngleToVector(radius + width / 2, sides), color, width);
+            spriteBatch.DrawPolyline(new Vector2(x, y), GetCirclePoints(radius + width / 2, sides), color, width);
         }
 
         public static void FillRectangle(this SpriteBatch spriteBatch, Rectangle rectangle, Color color)

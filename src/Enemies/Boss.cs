@@ -38,12 +38,12 @@ namespace Enemies
         private int hasBeenHit;
         private Texture2D hit;
 
-        private bool IsOnGround(Rectangle areaPlayer)
+        private bool IsOverPlayer(Rectangle playerBounds)
         {
             // Column as wide as the boss texture and 544 pixels tall, starting at the top of the
             // screen.
             Rectangle rBound = new Rectangle((int)position.X, 0, texture.Width, 4 * 136);
-            return rBound.Intersects(areaPlayer);
+            return rBound.Intersects(playerBounds);
         }
 
         public Boss(string name, bool inverseSpeed = false)
@@ -151,7 +151,7 @@ namespace Enemies
                         case AttackPhase.Move:
                             // The boss only tracks sideways while the player is outside its
                             // vertical column.
-                            if (!IsOnGround(scene.Leader.GetBounds()))
+                            if (!IsOverPlayer(scene.Leader.GetBounds()))
                                 MoveX(scene.Leader.GetWorldPosition());
                             if (!this.timerAttack.IsRunning())
                             {
@@ -201,7 +201,7 @@ namespace Enemies
                     ClearHitbox();
                     // Moves vertically when over the player, otherwise sideways, so it closes in
                     // on both axes in turn.
-                    if (IsOnGround(scene.Leader.GetBounds()))
+                    if (IsOverPlayer(scene.Leader.GetBounds()))
                         MoveY(scene.Leader.GetWorldPosition());
                     else
                         MoveX(scene.Leader.GetWorldPosition());
@@ -211,7 +211,7 @@ namespace Enemies
                     {
                         // Each follow-up spawns at the boss's position every 1.5 seconds; the base
                         // version returns null.
-                        scene.AddPlayer(CreateFollowUp());
+                        scene.AddEnemy(CreateFollowUp());
                         this.timerSpecial.Start();
                     }
                     break;
@@ -358,14 +358,14 @@ namespace Enemies
 
             private Texture2D destroyed;
 
-            public BossWeapon(int name, bool inverse)
+            public BossWeapon(int number, bool inverse)
             {
                 // Weapon 1 is mirrored by default; inverseSpeed flips both weapons to the opposite
                 // sides.
-                bool inv = (name == 1);
+                bool inv = (number == 1);
                 if (inverse)
                     inv = !inv;
-                LoadTexture("Enemies/Boss/Weapon" + name.ToString());
+                LoadTexture("Enemies/Boss/Weapon" + number.ToString());
 
                 this.destroyed = ContentLoader.Load<Texture2D>("Textures/Enemies/Boss/WeaponDestroyed", false);
 
@@ -519,7 +519,7 @@ namespace Enemies
                     // With a delay of 3 and a counter of 12, a cloud spawns at counts 12, 9, 6 and
                     // 3, four shots in all.
                     if (this.shootRapid % shootDelay == 0)
-                        scene.AddEnemy(new Cloud(boss.GetWorldPosition() + this.position, 0));
+                        scene.AddProjectile(new Cloud(boss.GetWorldPosition() + this.position, 0));
                     this.shootRapid--;
                 }
             }
@@ -541,10 +541,10 @@ namespace Enemies
                 {
                     // Four clouds in a fan; the outer two start higher so the spread does not
                     // overlap at the muzzle.
-                    scene.AddEnemy(new Cloud(boss.GetWorldPosition() + this.position - new Vector2(0, 4 * 4), -3));
-                    scene.AddEnemy(new Cloud(boss.GetWorldPosition() + this.position, -1));
-                    scene.AddEnemy(new Cloud(boss.GetWorldPosition() + this.position, 1));
-                    scene.AddEnemy(new Cloud(boss.GetWorldPosition() + this.position - new Vector2(0, 2 * 4), 3));
+                    scene.AddProjectile(new Cloud(boss.GetWorldPosition() + this.position - new Vector2(0, 4 * 4), -3));
+                    scene.AddProjectile(new Cloud(boss.GetWorldPosition() + this.position, -1));
+                    scene.AddProjectile(new Cloud(boss.GetWorldPosition() + this.position, 1));
+                    scene.AddProjectile(new Cloud(boss.GetWorldPosition() + this.position - new Vector2(0, 2 * 4), 3));
                 }
             }
         }

@@ -11,13 +11,13 @@ namespace Enemies
         }
 
         /// <summary>
-        /// On a hit it calls UpdateAll on the screen before removing itself.
+        /// On a hit it kills every enemy on the screen before removing itself.
         /// </summary>
         public override bool CheckCollision(GameScreen screen, Rectangle other)
         {
             if (base.CheckCollision(screen, other))
             {
-                screen.UpdateAll();
+                screen.KillAllEnemies();
                 SetRemoved(true);
                 return true;
             }

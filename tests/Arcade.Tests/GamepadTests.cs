@@ -77,7 +77,7 @@ namespace Arcade.Tests
                 Assert.Equal(TextRenderer.buttonChar + "A", Host.Get(() => InputManager.ButtonLabel(ControlAction.Shoot)));
                 pad.Press(VirtualPad.DUp);
                 pad.Press(VirtualPad.A);
-                Host.WaitUntil(() => Host.Screen is GameScreen && !Host.Screen.IsLoaded);
+                Host.WaitUntil(() => Host.Screen is GameScreen && !Host.Screen.IsLoadingContent);
                 var stage = (GameScreen)Host.Get(() => Host.Screen);
                 Host.Frames(Program.FPS + 2);
                 pad.Press(VirtualPad.Start);

@@ -54,7 +54,7 @@ namespace Arcade.Tests
             var ready = new ManualResetEventSlim();
             new Thread(() => { game = new TestGame(); ready.Set(); game.Run(); }) { IsBackground = true }.Start();
             ready.Wait();
-            WaitUntil(() => Screen is MenuScreen && !Screen.IsLoaded, 60);
+            WaitUntil(() => Screen is MenuScreen && !Screen.IsLoadingContent, 60);
             window = Run("xdotool", "search --sync --pid " + Environment.ProcessId).Trim().Split('\n')[^1];
             Run("xdotool", "windowfocus --sync " + window);
             WaitUntil(() => game.IsActive);
@@ -100,12 +100,12 @@ namespace Arcade.Tests
             Run("xdotool", "windowfocus --sync " + window);
             WaitUntil(() =>
             {
-                if (Screen.IsLoaded)
+                if (Screen.IsLoadingContent)
                     return false;
                 show(game);
                 return true;
             });
-            WaitUntil(() => Screen is T && !Screen.IsLoaded && game.IsActive);
+            WaitUntil(() => Screen is T && !Screen.IsLoadingContent && game.IsActive);
             Frames(10);
             return (T)Get(() => Screen);
         }
@@ -126,7 +126,7 @@ namespace Arcade.Tests
         /// </summary>
         public static GameScreen Stage(int level, int lives = 5)
         {
-            GameScreen stage = Show<GameScreen>(g => g.ShowMainMenuFor(new PlayerState(level, 0, 1, lives, true)));
+            GameScreen stage = Show<GameScreen>(g => g.ShowGame(new PlayerState(level, 0, 1, lives, true)));
             CloseDialog(stage, "message");
             return stage;
         }

@@ -12,11 +12,11 @@ namespace Arcade.Tests
     {
         private static int Highlighted(MenuScreen menu)
         {
-            var buttons = (MenuButton[])Host.Field(Host.Field(menu, "options"), "buttons");
+            var buttons = (MenuButton[])Host.Field(Host.Field(menu, "mainMenu"), "buttons");
             return Array.FindIndex(buttons, b => b.IsHighlighted());
         }
 
-        internal static MenuPage Page(MenuScreen menu) => (MenuPage)Host.Field(menu, "currentItem");
+        internal static MenuPage Page(MenuScreen menu) => (MenuPage)Host.Field(menu, "currentPage");
 
         private static OptionItem Selected(MenuScreen menu) => Page(menu).GetSelectedId();
 

@@ -67,7 +67,7 @@ namespace Arcade.Tests
         {
             for (int level = 1; level <= 3; level++)
             {
-                GameScreen stage = Host.Show<GameScreen>(g => g.ShowMainMenuFor(new PlayerState(level, 0, 1, 5, true)));
+                GameScreen stage = Host.Show<GameScreen>(g => g.ShowGame(new PlayerState(level, 0, 1, 5, true)));
                 List<int> spawn = Host.Get(() => new List<int>((List<int>)Host.Field(stage, "spawn")));
                 var records = Enumerable.Range(0, spawn.Count / 6).Select(i => spawn.Skip(i * 6).Take(6).ToArray()).ToList();
                 Assert.Equal(7, records.Where(r => r[1] == 0).Select(r => r[2]).Distinct().Count());
@@ -85,8 +85,8 @@ namespace Arcade.Tests
             {
                 SetStats(stage, s => { s.multiplier = 2; return s; });
                 amoeba = new AmoebaEnemy(5, 3, 'D' + 128);
-                stage.AddPlayer(amoeba);
-                stage.AddEnemy(new BlossomSpray(amoeba.GetWorldPosition()));
+                stage.AddEnemy(amoeba);
+                stage.AddProjectile(new BlossomSpray(amoeba.GetWorldPosition()));
             });
             Host.WaitUntil(() => amoeba.IsRemoved());
             Assert.Equal(200, Host.Get(() => Stats(stage).score));
@@ -147,7 +147,7 @@ namespace Arcade.Tests
             {
                 SetStats(stage, s => { s.multiplier = 3; return s; });
                 stage.AddGirl();
-                stage.AddEnemy(new Rock(stage.Leader.GetWorldPosition(), Vector2.Zero));
+                stage.AddProjectile(new Rock(stage.Leader.GetWorldPosition(), Vector2.Zero));
             });
             Host.WaitUntil(() => Stats(stage).life == 1);
             Assert.Equal(1, Host.Get(() => Stats(stage).multiplier));
@@ -162,7 +162,7 @@ namespace Arcade.Tests
                 Host.Call(stage.Leader, "EndInvincibility");
                 var rock = new RockEnemy(0, 0);
                 Host.SetField(rock, "position", stage.Leader.GetWorldPosition() - new Vector2(24));
-                stage.AddPlayer(rock);
+                stage.AddEnemy(rock);
             });
             Host.WaitUntil(() => MessageTitle(stage) == "Game over");
             Host.CloseDialog(stage, "message");
@@ -190,7 +190,7 @@ namespace Arcade.Tests
                 Assert.Equal(new[] { typeof(BubblesFollower), typeof(ButtercupFollower) }, Girls(stage).Select(g => g.GetType()));
                 var enemies = new Enemy[] { new RockEnemy(1, 1), new DrillBot(5, 5) };
                 foreach (Enemy enemy in enemies)
-                    stage.AddPlayer(enemy);
+                    stage.AddEnemy(enemy);
                 Collect(new LightningPowerUp(0, 0));
                 Assert.All(enemies, e => Assert.True((bool)Host.Field(e, "dead")));
                 var flask = new FlaskPowerUp(0, 0);
@@ -219,7 +219,7 @@ namespace Arcade.Tests
                 stage.SpawnAt(at - new Vector2(16));
             });
             Host.WaitUntil(() => Stats(stage).score == 500);
-            Host.Do(() => stage.AddEnemy(new Rock(bubbles.GetWorldPosition(), Vector2.Zero)));
+            Host.Do(() => stage.AddProjectile(new Rock(bubbles.GetWorldPosition(), Vector2.Zero)));
             Host.WaitUntil(() => bubbles.IsRemoved() && Girls(stage).Count == 1);
         }
 
@@ -273,7 +273,7 @@ namespace Arcade.Tests
             Host.WaitUntil(() => ((PlayerState)Host.Field(summary, "stats")).bonus > 0);
             Host.WaitUntil(() => ((PlayerState)Host.Field(summary, "stats")).score == 12920, 60);
             Host.Press(Keys.Enter);
-            Host.WaitUntil(() => Host.Screen is GameScreen && !Host.Screen.IsLoaded);
+            Host.WaitUntil(() => Host.Screen is GameScreen && !Host.Screen.IsLoadingContent);
             PlayerState next = Host.Get(() => Stats((GameScreen)Host.Screen));
             Assert.Equal((3, 12920, 3), (next.level, next.score, next.life));
         }
