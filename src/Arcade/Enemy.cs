@@ -85,7 +85,7 @@ namespace Arcade {
             {
                 // Leaving left needs the whole hitbox past x = 0; leaving right only needs the
                 // left edge past 416.
-                return (speed < 0f && enemy.position.X + enemy.hitbox.Width < 0f || speed > 0f && enemy.position.X > 416f);
+                return (speed < 0f && enemy.position.X + enemy.hitbox.Width < 0f || speed > 0f && enemy.position.X > LevelTileMap.Size);
             }
 
             public HorizontalSweep(Enemy enemy, bool fromRight)
@@ -96,7 +96,7 @@ namespace Arcade {
                 if (fromRight)
                 {
                     speed *= -1f;
-                    enemy.position.X += 416f;
+                    enemy.position.X += LevelTileMap.Size;
                     return;
                 }
                 enemy.position.X -= 48f;
@@ -115,7 +115,7 @@ namespace Arcade {
         {
             protected override bool IsPastEdge(Enemy enemy)
             {
-                return enemy.position.Y > 416f;
+                return enemy.position.Y > LevelTileMap.Size;
             }
 
             public VerticalDescent(float fallSpeed = 3.9f)
@@ -167,7 +167,7 @@ namespace Arcade {
                 timerTurn.Tick();
                 // Moves a fixed 2 pixels every tick, so near the target it jitters by ±2 instead
                 // of settling.
-                enemy.position.X += ((enemy.position.X < target * 32) ? 2 : -2);
+                enemy.position.X += ((enemy.position.X < target * 32) ? shakeSpeed : -shakeSpeed);
                 enemy.position.Y += speed;
             }
         }
@@ -194,7 +194,7 @@ namespace Arcade {
                 // the turn happens about 11 tiles above where it spawned.
                 timerTurn = new Timer(TicksPerTile(11 + (int)enemy.position.Y / 32), null);
                 timerTurn.Start();
-                enemy.position.Y += 416f;
+                enemy.position.Y += LevelTileMap.Size;
             }
 
             public override void Move(Enemy enemy, GameScreen screen)
@@ -337,7 +337,7 @@ namespace Arcade {
             public override void Move(Enemy enemy, GameScreen screen)
             {
                 // Moves right when exactly level with the leader, so it never holds still.
-                enemy.position.X += 1f * ((enemy.GetWorldPosition().X > screen.Leader.GetWorldPosition().X) ? -1f : 1f);
+                enemy.position.X += followSpeed * ((enemy.GetWorldPosition().X > screen.Leader.GetWorldPosition().X) ? -1f : 1f);
                 base.Move(enemy, screen);
             }
         }
@@ -360,7 +360,7 @@ namespace Arcade {
                 case 'A':
                     // Path A starts one field width to the right, then makes a loop and exits off
                     // the top.
-                    enemy.position.X += 416f;
+                    enemy.position.X += LevelTileMap.Size;
                     points.Add(new Vector2(128f, 120f));
                     points.Add(new Vector2(118f, 132f));
                     points.Add(new Vector2(123f, 163f));

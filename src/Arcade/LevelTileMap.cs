@@ -187,7 +187,7 @@ namespace Arcade {
 			// Convert the height to extra rows beyond the first: a 96-pixel texture gives 96 / 32
 			// - 1 = 2 padding rows. This relies on offset still being 0 from construction, so it
 			// suits only one load per instance.
-			this.offset /= 32;
+			this.offset /= ScrollingTile.Size;
 			this.offset--;
 			// Pad the data front with empty rows (each just a 255 terminator) so the first real
 			// rows sit below the padding.
@@ -260,8 +260,8 @@ namespace Arcade {
 					}
 				}
 				// 1.6 pixels a frame, so a new row arrives every 20 scrolling frames (32 / 1.6).
-				this.moved += 1.6f;
-				if (this.moved >= 32f)
+				this.moved += ScrollingTile.Speed;
+				if (this.moved >= ScrollingTile.Size)
 				{
 					this.ReadNextLine();
 					// Spawning is keyed to the row count minus the padding, so enemies line up

@@ -193,7 +193,7 @@ namespace Arcade
 				SetSelectedIndex(-1);
 				for (int i = 0; i < items.Count; i++)
 				{
-					if (items[i].HasAction() && InputManager.Mouse.Position.Y > MenuScreen.StartPosition.Y + i * 25 && InputManager.Mouse.Position.Y < MenuScreen.StartPosition.Y + (i + 1) * 25)
+					if (items[i].HasAction() && InputManager.Mouse.Position.Y > MenuScreen.StartPosition.Y + i * MenuItem.Height && InputManager.Mouse.Position.Y < MenuScreen.StartPosition.Y + (i + 1) * MenuItem.Height)
 					{
 						SetSelectedIndex(i);
 					}
@@ -240,7 +240,7 @@ namespace Arcade
 			for (int i = 0; i < items.Count; i++)
 			{
 				// Item i is drawn at StartPosition.Y + i * 25, the same rows SelectByMouse tests.
-				items[i].Draw(spriteBatch, MenuScreen.StartPosition.Y + i * 25, i == GetSelectedIndex());
+				items[i].Draw(spriteBatch, MenuScreen.StartPosition.Y + i * MenuItem.Height, i == GetSelectedIndex());
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace Arcade
             background.Advance();
             texture = background.GetCurrentTexture();
 
-            if (position.Y > 416)
+            if (position.Y > LevelTileMap.Size)
                 SetRemoved(true);
         }
 

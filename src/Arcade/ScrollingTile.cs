@@ -14,16 +14,16 @@ namespace Arcade {
 
         public ScrollingTile(int column, Texture2D tileTexture)
         {
-            position = new Vector2(column * 32, 0f);
+            position = new Vector2(column * Size, 0f);
             texture = tileTexture;
         }
 
         public void Scroll()
         {
             position.Y += Speed;
-            if (position.Y >= 32f)
+            if (position.Y >= Size)
             {
-                position.Y -= 32f;
+                position.Y -= Size;
             }
         }
 
@@ -31,7 +31,7 @@ namespace Arcade {
         {
             // Bottom-aligns the texture to the row's cell; row 0 is the bottom row at y = 384 and
             // each higher row sits 32 pixels up.
-            SpriteExtensions.DrawTexture(batch, texture, GameScreen.RenderPos + position + new Vector2(-texture.Width + 32, -texture.Height + 32 + (384 - row * 32)), SpriteEffects.None, null, null, 1f, 0f);
+            SpriteExtensions.DrawTexture(batch, texture, GameScreen.RenderPos + position + new Vector2(-texture.Width + Size, -texture.Height + Size + (384 - row * Size)), SpriteEffects.None, null, null, 1f, 0f);
         }
     }
 }

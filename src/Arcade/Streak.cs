@@ -92,7 +92,7 @@ namespace Arcade {
         {
             if (horizontal)
             {
-                hitbox = new Rectangle(0, 0, length, 4);
+                hitbox = new Rectangle(0, 0, length, Thickness);
                 // Centres the bar on the start point, e.g. a 23-pixel vertical bar is shifted up
                 // by 11 (integer division).
                 start.X -= length / 2;
@@ -100,7 +100,7 @@ namespace Arcade {
             }
             else
             {
-                hitbox = new Rectangle(0, 0, 4, length);
+                hitbox = new Rectangle(0, 0, Thickness, length);
                 start.X -= 2f;
                 start.Y -= length / 2;
             }
@@ -119,7 +119,7 @@ namespace Arcade {
             {
                 colorIndex = -(colors.Count - 1);
             }
-            if (!GetBounds().Intersects(new Rectangle(Point.Zero, new Point(416))))
+            if (!GetBounds().Intersects(new Rectangle(Point.Zero, new Point(LevelTileMap.Size))))
             {
                 SetRemoved(true);
             }

@@ -43,22 +43,22 @@ namespace Enemies {
                 {
                     if (Arcade.InputManager.IsHeld(Arcade.ControlAction.Left))
                     {
-                        speedH = Math.Max(speedH - 2, -6);
+                        speedH = Math.Max(speedH - acceleration, -maxSpeed);
                     }
                     if (Arcade.InputManager.IsHeld(Arcade.ControlAction.Right))
                     {
-                        speedH = Math.Min(speedH + 2, 6);
+                        speedH = Math.Min(speedH + acceleration, maxSpeed);
                     }
                 }
                 if (Arcade.InputManager.IsHeld(Arcade.ControlAction.Up) || Arcade.InputManager.IsHeld(Arcade.ControlAction.Down))
                 {
                     if (Arcade.InputManager.IsHeld(Arcade.ControlAction.Up))
                     {
-                        speedV = Math.Max(speedV - 2, -6);
+                        speedV = Math.Max(speedV - acceleration, -maxSpeed);
                     }
                     if (Arcade.InputManager.IsHeld(Arcade.ControlAction.Down))
                     {
-                        speedV = Math.Min(speedV + 2, 6);
+                        speedV = Math.Min(speedV + acceleration, maxSpeed);
                     }
                 }
             }
@@ -68,8 +68,8 @@ namespace Enemies {
             {
                 position.X += speedH;
                 position.Y += speedV;
-                speedH = (Math.Abs(speedH) - 1) * Math.Sign(speedH);
-                speedV = (Math.Abs(speedV) - 1) * Math.Sign(speedV);
+                speedH = (Math.Abs(speedH) - friction) * Math.Sign(speedH);
+                speedV = (Math.Abs(speedV) - friction) * Math.Sign(speedV);
             }
             if (speedH == 0)
             {
@@ -89,8 +89,8 @@ namespace Enemies {
             texture = animation.GetFrame(frame);
             flip = (speedH > 0);
             // Clamps the hitbox to 8 pixels inside the 384-pixel play area on every side.
-            position.X = Math.Max(Math.Min(position.X, (float)(384 - hitbox.X - 8)), (float)(-hitbox.X + 8));
-            position.Y = Math.Max(Math.Min(position.Y, (float)(384 - hitbox.Y - 8)), (float)(-hitbox.Y + 8));
+            position.X = Math.Max(Math.Min(position.X, 384 - hitbox.X - screenEdge), -hitbox.X + screenEdge);
+            position.Y = Math.Max(Math.Min(position.Y, 384 - hitbox.Y - screenEdge), -hitbox.Y + screenEdge);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Enemies {
             if (flyOut)
             {
                 position.Y += 6f;
-                if (position.Y > 416f)
+                if (position.Y > Arcade.LevelTileMap.Size)
                 {
                     SetRemoved(true);
                     return;
@@ -57,19 +57,19 @@ namespace Enemies {
                     // below.
                     if ((int)angle < 360 && (int)angle > 181)
                     {
-                        speedH = Math.Max(speedH - 2, -6);
+                        speedH = Math.Max(speedH - acceleration, -maxSpeed);
                     }
                     if ((int)angle > 0 && (int)angle < 179)
                     {
-                        speedH = Math.Min(speedH + 2, 6);
+                        speedH = Math.Min(speedH + acceleration, maxSpeed);
                     }
                     if ((int)angle > 270 || (int)angle < 90)
                     {
-                        speedV = Math.Max(speedV - 2, -6);
+                        speedV = Math.Max(speedV - acceleration, -maxSpeed);
                     }
                     if ((int)angle < 270 && (int)angle > 90)
                     {
-                        speedV = Math.Min(speedV + 2, 6);
+                        speedV = Math.Min(speedV + acceleration, maxSpeed);
                     }
                 }
                 if (Math.Abs(speedH) > 0 || Math.Abs(speedV) > 0)
@@ -77,8 +77,8 @@ namespace Enemies {
                     // Moves along the heading, scaled per axis by the speed magnitudes. The speed
                     // signs only pick frame and flip, then each speed loses 1 per tick.
                     position += angle.ToVector() * new Vector2(Math.Abs(speedH), Math.Abs(speedV));
-                    speedH = (Math.Abs(speedH) - 1) * Math.Sign(speedH);
-                    speedV = (Math.Abs(speedV) - 1) * Math.Sign(speedV);
+                    speedH = (Math.Abs(speedH) - friction) * Math.Sign(speedH);
+                    speedV = (Math.Abs(speedV) - friction) * Math.Sign(speedV);
                 }
                 if (speedH == 0)
                 {
