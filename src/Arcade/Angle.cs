@@ -25,14 +25,14 @@ namespace Arcade
 		{
 			// Atan2(-x, y) gives the angle pointing against the vector, so callers pass
 			// Subtract(position, target) to get the heading toward the target.
-			return (float)Math.Atan2(0f - vector.X, vector.Y);
+			return (float)Math.Atan2(-vector.X, vector.Y);
 		}
 
 		public Vector2 ToVector()
 		{
 			// ToVector uses (sin, -cos), so 0 degrees points to negative Y and 90 degrees to
 			// positive X.
-			return new Vector2((float)Math.Sin(ToRadians()), 0f - (float)Math.Cos(ToRadians()));
+			return new Vector2((float)Math.Sin(ToRadians()), -(float)Math.Cos(ToRadians()));
 		}
 
 		private Angle(int degrees)

@@ -345,15 +345,15 @@ namespace Arcade
         {
             if (button == GamepadButton.LS)
             {
-                return string.Concat(TextRenderer.buttonChar.ToString(), "LS");
+                return TextRenderer.buttonChar + "LS";
             }
             if (button == GamepadButton.RS)
             {
-                return string.Concat(TextRenderer.buttonChar.ToString(), "RS");
+                return TextRenderer.buttonChar + "RS";
             }
             if (button == GamepadButton.DPad)
             {
-                return string.Concat(TextRenderer.buttonChar.ToString(), "DPad");
+                return TextRenderer.buttonChar + "DPad";
             }
             return button.ToString();
         }
